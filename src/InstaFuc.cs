@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Anything entering this trigger on the player layer or layer 28 is hit for 999.
+/// </summary>
+public class InstaFuc : MonoBehaviour
+{
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        if (col.gameObject.layer == Definitions.kPlayerLayer)
+        {
+            PlayerController player = col.GetComponent<PlayerController>();
+            player.TakeDamage(999);
+        }
+        else if (col.gameObject.layer == 28)
+        {
+            Trap trap = col.GetComponent<Trap>();
+            if (trap != null)
+            {
+                trap.TakeHit(999);
+            }
+        }
+    }
+}
