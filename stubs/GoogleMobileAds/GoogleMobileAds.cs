@@ -1,0 +1,172 @@
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): an ad loads on the next frame; showing it plays through at once.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public class AdRequest
+    {
+        AdRequest()
+        {
+        }
+
+        public class Builder
+        {
+            public AdRequest Build()
+            {
+                return new AdRequest();
+            }
+        }
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; internal set; }
+    }
+
+    public class Reward : EventArgs
+    {
+    }
+
+    public class RewardBasedVideoAd
+    {
+        static RewardBasedVideoAd instance;
+        bool loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdStarted;
+        public event EventHandler<Reward> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        static RewardBasedVideoAd()
+        {
+            Host.Cleared += () => instance = null;
+        }
+
+        public static RewardBasedVideoAd Instance
+        {
+            get
+            {
+                if (instance == null) instance = new RewardBasedVideoAd();
+                return instance;
+            }
+        }
+
+        public void LoadAd(AdRequest request, string adUnitId)
+        {
+            AdClock.Load(request, adUnitId, () => { loaded = true; AdClock.Raise(OnAdLoaded, this, EventArgs.Empty); },
+                args => AdClock.Raise(OnAdFailedToLoad, this, args));
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            AdClock.Raise(OnAdOpening, this, EventArgs.Empty);
+            AdClock.Raise(OnAdStarted, this, EventArgs.Empty);
+            AdClock.Raise(OnAdRewarded, this, new Reward());
+            AdClock.Raise(OnAdClosed, this, EventArgs.Empty);
+        }
+    }
+
+    public class InterstitialAd
+    {
+        readonly string adUnitId;
+        bool loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        public InterstitialAd(string adUnitId)
+        {
+            this.adUnitId = adUnitId;
+        }
+
+        public void LoadAd(AdRequest request)
+        {
+            AdClock.Load(request, adUnitId, () => { loaded = true; AdClock.Raise(OnAdLoaded, this, EventArgs.Empty); },
+                args => AdClock.Raise(OnAdFailedToLoad, this, args));
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        public void Show()
+        {
+            if (!loaded)
+            {
+                return;
+            }
+            loaded = false;
+            AdClock.Raise(OnAdClosed, this, EventArgs.Empty);
+        }
+    }
+
+    // Ad requests are answered on the next frame, as the ad network would answer later.
+    static class AdClock
+    {
+        static readonly List<Action> due = new List<Action>();
+
+        static AdClock()
+        {
+            Host.Tick += Answer;
+            Host.Cleared += due.Clear;
+        }
+
+        internal static void Load(AdRequest request, string adUnitId, Action loaded, Action<AdFailedToLoadEventArgs> failed)
+        {
+            if (request == null || string.IsNullOrEmpty(adUnitId))
+            {
+                due.Add(() => failed(new AdFailedToLoadEventArgs { Message = "Invalid request" }));
+            }
+            else
+            {
+                due.Add(loaded);
+            }
+        }
+
+        // Each handler's exception is logged and the others still run, as for Unity callbacks.
+        internal static void Raise<T>(EventHandler<T> handler, object sender, T args)
+        {
+            if (handler == null)
+            {
+                return;
+            }
+            foreach (EventHandler<T> receiver in handler.GetInvocationList())
+            {
+                try
+                {
+                    receiver(sender, args);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        static void Answer()
+        {
+            Action[] now = due.ToArray();
+            due.Clear();
+            foreach (Action action in now)
+            {
+                action();
+            }
+        }
+    }
+}

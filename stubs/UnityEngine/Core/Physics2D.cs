@@ -1,0 +1,113 @@
+// Stand-in for UnityEngine (the Unity engine): 2D colliders and rigid bodies (not simulated) with trigger contacts.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Collider2D : Behaviour
+    {
+        internal static HashSet<(Collider2D, Collider2D)> s_Overlaps = new HashSet<(Collider2D, Collider2D)>();
+
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+
+        Vector2 Center { get { return (Vector2)transform.position + offset; } }
+
+        // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap.
+        internal static void StepContacts()
+        {
+            var colliders = new List<Collider2D>();
+            var roots = new List<Transform>();
+            foreach (GameObject go in Host.s_All)
+                foreach (Component c in go.m_Components)
+                    if (c.m_Live && c is Collider2D col)
+                    {
+                        colliders.Add(col);
+                        roots.Add(go.transform.root);
+                    }
+            var now = new HashSet<(Collider2D, Collider2D)>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider2D a = colliders[i];
+                if (!a.isTrigger)
+                    continue;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider2D b = colliders[j];
+                    if (j != i && !(j < i && b.isTrigger) && !ReferenceEquals(roots[i], roots[j]) && Overlap(a, b))
+                        now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                }
+            }
+            HashSet<(Collider2D, Collider2D)> before = s_Overlaps;
+            s_Overlaps = now;
+            foreach ((Collider2D a, Collider2D b) in before)
+                if (!now.Contains((a, b)))
+                {
+                    Tell(a, "OnTriggerExit2D", b);
+                    Tell(b, "OnTriggerExit2D", a);
+                }
+            foreach ((Collider2D a, Collider2D b) in now)
+                if (!before.Contains((a, b)))
+                {
+                    Tell(a, "OnTriggerEnter2D", b);
+                    Tell(b, "OnTriggerEnter2D", a);
+                }
+        }
+
+        static void Tell(Collider2D self, string message, Collider2D other)
+        {
+            foreach (Component c in self.gameObject.m_Components.ToArray())
+                if (c is MonoBehaviour)
+                    Host.Send(c, message, other);
+        }
+
+        static bool Overlap(Collider2D a, Collider2D b)
+        {
+            if (a is CircleCollider2D && b is BoxCollider2D)
+                (a, b) = (b, a);
+            if (a is BoxCollider2D box && b is BoxCollider2D box2)
+            {
+                Vector2 d = box.Center - box2.Center;
+                return Math.Abs(d.x) < (box.size.x + box2.size.x) / 2f && Math.Abs(d.y) < (box.size.y + box2.size.y) / 2f;
+            }
+            if (b is CircleCollider2D circle)
+            {
+                Vector2 p = circle.Center, q = p;
+                float r = circle.radius;
+                if (a is CircleCollider2D circle2)
+                {
+                    q = circle2.Center;
+                    r += circle2.radius;
+                }
+                else if (a is BoxCollider2D box3)
+                {
+                    Vector2 c = box3.Center, h = box3.size / 2f;
+                    q = new Vector2(Mathf.Clamp(p.x, c.x - h.x, c.x + h.x), Mathf.Clamp(p.y, c.y - h.y, c.y + h.y));
+                }
+                else
+                    return false;
+                return (p - q).sqrMagnitude < r * r;
+            }
+            return false;
+        }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius { get; set; } = 0.5f;
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity { get; set; }
+        public bool isKinematic { get; set; }
+        public float gravityScale { get; set; } = 1f;
+
+        public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
+    }
+}

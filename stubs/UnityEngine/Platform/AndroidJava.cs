@@ -1,0 +1,69 @@
+// Stand-in for UnityEngine (the Unity engine): AndroidJavaObject/AndroidJavaClass — there is no Android here: each call is recorded and printed, reads give default values.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        public static readonly List<string> calls = new List<string>();
+
+        readonly string className;
+
+        static AndroidJavaObject()
+        {
+            Host.Cleared += () => calls.Clear();
+        }
+
+        public AndroidJavaObject(string className, params object[] args) : this(className, "<init>")
+        {
+        }
+
+        protected AndroidJavaObject(string className, string how)
+        {
+            this.className = className;
+            Note(how);
+        }
+
+        void Note(string member)
+        {
+            string line = "AndroidJava: " + className + "." + member;
+            calls.Add(line);
+            Console.WriteLine(line);
+        }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            Note(fieldName);
+            return default(T);
+        }
+
+        public T Get<T>(string fieldName)
+        {
+            Note(fieldName);
+            return default(T);
+        }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            Note(methodName);
+            return default(T);
+        }
+
+        public void Call(string methodName, params object[] args)
+        {
+            Note(methodName);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className, "<class>")
+        {
+        }
+    }
+}
