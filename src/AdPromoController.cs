@@ -76,6 +76,7 @@ public class AdPromoController : MonoBehaviour {
 		viewed = true;
 		GameController.instance.hud.adForGemButton.SetActive(false);
 		AdManager.instance.ShowAdWithCallback(RewardGems);
+		StartCoroutine(ResetViewed());
 	}
 
 	IEnumerator ResetViewed () {

@@ -84,7 +84,7 @@ public class WeaponTrigger : MonoBehaviour {
 	}
 
 	[PunRPC] void RpcCastMagic(Vector3 pos) {
-		GameObject fx = FastPoolManager.GetPool(weapon.castMagic, null, false).FastInstantiate();
+		GameObject fx = FastPoolManager.GetPool((int)weapon.castMagic, null, false).FastInstantiate();
 		fx.transform.position = pos;
 	}
 

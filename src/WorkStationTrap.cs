@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class WorkStationTrap : Trap
 {
-    public CraftingRecipeList recipes;
+    public ReceipesAssetList recipes;
 
     public override void Interact(ItemAsset item)
     {
