@@ -1,9 +1,207 @@
 using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
 
+// The start: does the engine's part. It builds the scene, then reads one line at a time from standard input
+// and delivers it like a button press, running frames between lines at the game's frame rate.
 public static class Program
 {
     public static void Main()
     {
-        Console.WriteLine("The scene is not built yet.");
+        Host.SceneLoader = index => Scene.Build();
+        Scene.Build();
+        Host.Run(1f);
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#"))
+            {
+                continue;
+            }
+            Console.WriteLine("> " + line);
+            string error = Execute(line);
+            if (error != null)
+            {
+                Console.WriteLine(error);
+            }
+            Host.Run(0.1f);
+        }
+        Host.ApplicationQuit();
+        Host.Frame();
+    }
+
+    // Runs one input line; returns why it could not be delivered, or null.
+    public static string Execute(string line)
+    {
+        string[] words = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        switch (words[0])
+        {
+            case "look":
+                Look();
+                return null;
+            case "wait":
+                float seconds;
+                if (words.Length < 2 || !float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                {
+                    return "wait needs a number of seconds";
+                }
+                Host.Run(seconds);
+                return null;
+            case "type":
+                if (words.Length < 2)
+                {
+                    return "type needs an object path and a text";
+                }
+                return Type(words[1], words.Length > 2 ? words[2] : "");
+        }
+        if (words.Length < 2)
+        {
+            return "a line is: <object path> <method> [argument], type <object path> <text>, wait <seconds> or look";
+        }
+        return Press(words[0], words[1], words.Length > 2 ? words[2] : null);
+    }
+
+    public static GameObject Find(string path)
+    {
+        string[] parts = path.Split('/', 2);
+        foreach (GameObject root in Host.Roots())
+        {
+            if (root.name == parts[0])
+            {
+                if (parts.Length == 1)
+                {
+                    return root;
+                }
+                Transform child = root.transform.Find(parts[1]);
+                if (child != null)
+                {
+                    return child.gameObject;
+                }
+            }
+        }
+        return null;
+    }
+
+    static string Press(string path, string method, string argument)
+    {
+        GameObject target = Find(path);
+        if (target == null)
+        {
+            return "no object at " + path;
+        }
+        if (!target.activeInHierarchy)
+        {
+            return path + " is not shown";
+        }
+        foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo info = behaviour.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .FirstOrDefault(m => m.Name == method && m.GetParameters().Length <= 1);
+            if (info == null)
+            {
+                continue;
+            }
+            if (!behaviour.enabled)
+            {
+                return path + " is not enabled";
+            }
+            ParameterInfo[] parameters = info.GetParameters();
+            object[] args = new object[parameters.Length];
+            if (parameters.Length == 1)
+            {
+                if (argument == null)
+                {
+                    if (!parameters[0].HasDefaultValue)
+                    {
+                        return method + " needs an argument";
+                    }
+                    args[0] = parameters[0].DefaultValue;
+                }
+                else
+                {
+                    try
+                    {
+                        Type type = parameters[0].ParameterType;
+                        args[0] = type.IsEnum ? Enum.Parse(type, argument) : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
+                    }
+                    catch (Exception)
+                    {
+                        return "cannot pass " + argument + " to " + method;
+                    }
+                }
+            }
+            try
+            {
+                info.Invoke(behaviour, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+            return null;
+        }
+        return "no method " + method + " on " + path;
+    }
+
+    static string Type(string path, string text)
+    {
+        GameObject target = Find(path);
+        if (target == null)
+        {
+            return "no object at " + path;
+        }
+        UnityEngine.UI.InputField field = target.GetComponent<UnityEngine.UI.InputField>();
+        if (field != null)
+        {
+            field.text = text;
+            return null;
+        }
+        TMPro.TMP_InputField tmpField = target.GetComponent<TMPro.TMP_InputField>();
+        if (tmpField != null)
+        {
+            tmpField.text = text;
+            return null;
+        }
+        return "no input field at " + path;
+    }
+
+    // The stand-in's screen: every shown text with its object path.
+    public static void Look()
+    {
+        foreach (GameObject root in Host.Roots())
+        {
+            foreach (Component text in root.GetComponentsInChildren<Component>())
+            {
+                string shown = Shown(text);
+                if (!string.IsNullOrEmpty(shown))
+                {
+                    Console.WriteLine(PathOf(text.transform) + ": " + shown);
+                }
+            }
+        }
+    }
+
+    static string Shown(Component component)
+    {
+        UnityEngine.UI.Text text = component as UnityEngine.UI.Text;
+        if (text != null)
+        {
+            return text.enabled ? text.text : null;
+        }
+        TMPro.TMP_Text tmp = component as TMPro.TMP_Text;
+        if (tmp != null)
+        {
+            return tmp.enabled ? tmp.text : null;
+        }
+        TextMesh mesh = component as TextMesh;
+        return mesh != null ? mesh.text : null;
+    }
+
+    public static string PathOf(Transform transform)
+    {
+        return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
     }
 }

@@ -72,7 +72,7 @@ public class UI_Menu : MonoBehaviour
         }
         else
         {
-            roomRows[i].GetComponentInChildren<Text>().text = player.name;
+            roomRows[i].GetComponentInChildren<Text>(true).text = player.name;
         }
         // Players also join while the game runs, when the menu is hidden.
         if (gameObject.activeSelf)
@@ -170,7 +170,7 @@ public class UI_Menu : MonoBehaviour
     {
         GameObject row = Instantiate(entryPrefab);
         row.transform.SetParent(list, false);
-        row.GetComponentInChildren<Text>().text = label;
+        row.GetComponentInChildren<Text>(true).text = label;
         return row;
     }
 }

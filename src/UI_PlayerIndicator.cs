@@ -41,7 +41,7 @@ public class UI_PlayerIndicator : MonoBehaviour
         }
         GameObject arrow = Instantiate(arrowPrefab);
         arrow.transform.SetParent(container, false);
-        arrow.GetComponentInChildren<Text>().text = player.name;
+        arrow.GetComponentInChildren<Text>(true).text = player.name;
         arrow.SetActive(false);
         players.Add(player);
         arrows.Add(arrow);

@@ -22,7 +22,7 @@ public class UI_PlayerList : MonoBehaviour
         }
         GameObject row = Instantiate(entryPrefab);
         row.transform.SetParent(list, false);
-        row.GetComponentInChildren<Text>().text = player.name;
+        row.GetComponentInChildren<Text>(true).text = player.name;
         players.Add(player);
         rows.Add(row);
     }
