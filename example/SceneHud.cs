@@ -190,9 +190,11 @@ public static partial class Scene
 
     static void Inventory(Transform g)
     {
-        InventoryManager inventory = Add<InventoryManager>(g, "Inventory");
+        // The manager stays awake under the menu (an item the server restores at login waits there for the game);
+        // its bag, hotkeys and equipment are in game.
+        InventoryManager inventory = Add<InventoryManager>(hud.transform, "Inventory");
         hud.inventory = inventory;
-        Transform i = inventory.transform;
+        Transform i = UI(g, "Inventory").transform;
         // The bag is always open here: nothing in the scripts opens it (in Unity a button toggles it).
         inventory.inventoryContainerList = UI(i, "Bag").transform;
         inventory.inventoryBarContainerList = UI(i, "Hotkeys").transform;

@@ -59,8 +59,8 @@ public class AdPromoController : MonoBehaviour {
 	/// once.
 	/// </summary>
 	bool TimeHacker(){
-		if (logged || (DateTime.UtcNow.AddDays(1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)
-			             || DateTime.UtcNow.AddDays(2) < Helpers.ConvertFromUnixTimestamp(ServerCheck.TS))) {
+		if (logged || (DateTime.UtcNow.AddDays(1) < Helpers.ConvertFromUnixTimestamp(ServerCheck.TS)
+			             || DateTime.UtcNow.AddDays(-2) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS))) {
 			if (!logged) {
 				logged = true;
 				MyAnalytics.LogWTF("TH", "TIME HACKER");

@@ -981,7 +981,7 @@ public class InventoryManager : MonoBehaviour {
     }
     public bool MoveItemFromStoreToStore(int fromIndex) {
         if (hoveringOverStorageSlotIndex != -1) {
-            if (GameController.instance.hud.storage.Items(fromIndex).asset != null) {
+            if (fromIndex != hoveringOverStorageSlotIndex && GameController.instance.hud.storage.Items(fromIndex).asset != null) {
                 int cachedStorageAssetId = GameController.instance.hud.storage.Items(fromIndex).assetId;
                 int cachedStorageQuantity = GameController.instance.hud.storage.Items(fromIndex).Quantity;
                 ItemAsset cachedStorageAsset = GameController.instance.hud.storage.Items(fromIndex).asset;

@@ -1,0 +1,306 @@
+using System;
+using System.IO;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ServicesTests : SceneTest
+{
+    static ServerCheck Check
+    {
+        get { return Program.Find("ServerCheck").GetComponent<ServerCheck>(); }
+    }
+
+    // The server's reply, read from a file the next time the check runs (it retries every 120 s until it gets one).
+    void ServerReplies(string reply)
+    {
+        string file = Path.Combine(dataPath, "check.txt");
+        File.WriteAllText(file, reply);
+        if (!Check.url.StartsWith("file:"))
+        {
+            Check.url = new Uri(file).AbsoluteUri + "?a=survival2";
+        }
+        Host.Run(120f);
+    }
+
+    static long Now
+    {
+        get { return (long)Helpers.GetTimeStamp(); }
+    }
+
+    static byte[] Png(int width, int height)
+    {
+        return new Texture2D(width, height).EncodeToPNG();
+    }
+
+    static int PngWidth(byte[] png)
+    {
+        return png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19];
+    }
+
+    static int PngHeight(byte[] png)
+    {
+        return png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23];
+    }
+
+    [Fact]
+    public void TheServerReplySetsTimeVersionsAndFlags()
+    {
+        Assert.False(ServerCheck.UPDATED);
+        long ts = Now;
+        ServerReplies(ts + ",1.5,1,2.25,7,10.0.0.7,0,0");
+
+        Assert.True(ServerCheck.UPDATED);
+        Assert.Equal(ts, ServerCheck.TS);
+        Assert.Equal(1.5f, ServerCheck.SERVERVER);
+        Assert.True(ServerCheck.NEEDUPDATE);
+        Assert.Equal(2.25f, ServerCheck.SERVERBUILDVER);
+        Assert.Equal(7, PlayerPrefs.GetInt("dds"));
+        Assert.Equal("10.0.0.7", ServerCheck.MYIP);
+        Assert.False(ServerCheck.CUSTOMLOG);
+        Assert.False(ServerCheck.GOOGLEREQUIRED);
+
+        // A required update keeps the server's build version for the next launches.
+        Launch();
+        Assert.False(ServerCheck.UPDATED);
+        Assert.Equal(2.25f, ServerCheck.MANVER);
+    }
+
+    [Fact]
+    public void AnEmptyReplyRetriesAndAnUpdateNotRequiredKeepsNoBuildVersion()
+    {
+        ServerReplies("");
+        Assert.False(ServerCheck.UPDATED);
+
+        ServerReplies(Now + ",1.5,0,2.25,7,10.0.0.7,1,1");
+        Assert.True(ServerCheck.UPDATED);
+        Assert.False(ServerCheck.NEEDUPDATE);
+        Assert.True(ServerCheck.CUSTOMLOG);
+        Assert.True(ServerCheck.GOOGLEREQUIRED);
+        Launch();
+        Assert.Equal(0f, ServerCheck.MANVER);
+    }
+
+    [Fact]
+    public void ThePromoReplyShowsItsBannerOnTheGameoverAndMenu()
+    {
+        string banner = Path.Combine(dataPath, "banner.png");
+        File.WriteAllBytes(banner, Png(8, 4));
+        string reply = Path.Combine(dataPath, "promo.txt");
+        File.WriteAllText(reply, "7,https://talvoria.example/app/promo7," + new Uri(banner).AbsoluteUri);
+
+        // The promo wakes with its url pointed at the reply (the scene's own fetch found no network).
+        Promo promo = Program.Find("Promo").GetComponent<Promo>();
+        promo.url = new Uri(reply).AbsoluteUri + "?a=pixelsurvival2";
+        Host.Send(promo, "Awake");
+        Host.Run(0.1f);
+
+        Sprite shown = Program.Find("HUD/Gameover/Panel/Promo").GetComponent<Image>().sprite;
+        Assert.Equal(8, shown.texture.width);
+        Assert.Equal(4, shown.texture.height);
+        Assert.Same(shown, Program.Find("HUD/Menu/Main/Promo").GetComponent<Image>().sprite);
+    }
+
+    [Fact]
+    public void ARewardedAdForGemsPaysTwoGemsOnceAndCountsTheView()
+    {
+        Input("GameController/AdPromo WatchAdForGems");
+        Host.Run(0.2f);
+
+        Assert.Equal(2, Game.goods.Gems);
+        Assert.Equal(1, AdManager.instance.ViewCount);
+        Assert.Equal(1, ES2.Load<int>(Definitions.m_CharacterSavePath + "&tag=fixed_ad_view"));
+        Assert.False(Game.hud.adForGemButton.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+
+        // The next video (loaded after the first closed) rewards no one: the callback ran once.
+        Assert.True(RewardBasedVideoAd.Instance.IsLoaded());
+        RewardBasedVideoAd.Instance.Show();
+        Host.Run(0.2f);
+        Assert.Equal(2, Game.goods.Gems);
+        Assert.Equal(1, AdManager.instance.ViewCount);
+
+        Launch();
+        Assert.Equal(1, AdManager.instance.ViewCount);
+        Assert.Equal(2, Game.goods.Gems);
+    }
+
+    [Fact]
+    public void TheAdChestAppearsInOfflineTownWhenDueAndItsAdOpensIt()
+    {
+        // The last chest was opened two hours ago: the next one is due.
+        ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
+        Launch();
+        CreateCharacter(0, "Alice");
+        ServerReplies(Now + ",1.5,0,2.25,7,10.0.0.7,0,0");
+        Input("GameController/Network Singleplayer");
+
+        Assert.False(Game.goods.timeCheat);
+        GameObject chest = Game.adPromo.currentChest;
+        Assert.True(chest.activeInHierarchy);
+        Assert.Equal(Game.town.otherEntry.position.x, chest.transform.position.x);
+
+        chest.GetComponent<AdChest>().TakeHit(0);
+        Host.Run(0.5f);
+        Assert.Equal(1, AdManager.instance.ViewCount);
+        Assert.False(chest.activeInHierarchy);
+        Assert.True(ES2.Load<double>(Definitions.m_CharacterSavePath + "&tag=adChest") > Now - 60);
+    }
+
+    [Fact]
+    public void AClockDaysOffTheServerTimeBlocksTheAdChestAndAds()
+    {
+        // The last chest was opened two hours ago: the next one is due.
+        ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
+        Launch();
+        CreateCharacter(0, "Alice");
+        ServerReplies(Now + 3 * 86400 + ",1.5,0,2.25,7,10.0.0.7,0,0");
+        Input("GameController/Network Singleplayer");
+
+        Assert.True(Game.goods.timeCheat);
+        Assert.Null(Game.adPromo.currentChest);
+        Input("GameController/AdPromo WatchAdForGems");
+        Host.Run(0.2f);
+        Assert.Equal(0, Game.goods.Gems);
+        Assert.Equal(0, AdManager.instance.ViewCount);
+    }
+
+    [Fact]
+    public void ACloudSaveLoadedBackFromAUidRestoresTheSave()
+    {
+        StartSinglePlayer();
+        InventoryManager bag = Game.hud.inventory;
+        Game.goods.AddGem(5);
+        // The session's first cloud save finds no open cloud file and fails (reported); the next one writes.
+        Input("GameController Save");
+        Input("GameController Save");
+        string cloud = Path.Combine(dataPath, "playgames-saves");
+        Assert.Equal(ES2.LoadRaw(Definitions.m_CharacterSavePath), File.ReadAllBytes(Path.Combine(cloud, "cloudsave")));
+
+        // The player's cloud save, kept under the player's id, is loaded over a save that lost the apple and the gems.
+        File.Copy(Path.Combine(cloud, "cloudsave"), Path.Combine(cloud, Game.uid));
+        bag.RemoveItems(Catalogue.Apple.id, 1);
+        Game.goods.RemoveGems(5);
+        Game.SaveNoSync();
+        Assert.False(bag.HaveItems(Catalogue.Apple.id, 1));
+
+        Game.social.LoadSaveFromUID(Game.uid);
+        Assert.True(bag.HaveItems(Catalogue.Apple.id, 1));
+        Assert.Equal(5, Game.goods.Gems);
+        Assert.False(GameController.fingHacker);
+
+        // A restored save that carries the cheat mark marks this session.
+        ES2.Save<bool>(true, Definitions.m_CharacterSavePath + "&tag=confirmhack");
+        File.WriteAllBytes(Path.Combine(cloud, "marked"), ES2.LoadRaw(Definitions.m_CharacterSavePath));
+        ES2.Delete(Definitions.m_CharacterSavePath + "&tag=confirmhack");
+        Game.social.LoadSaveFromUID("marked");
+        Assert.True(GameController.fingHacker);
+    }
+
+    [Fact]
+    public void HighScoresOver700AreNotPosted()
+    {
+        string board = StoreTests.Log(() =>
+        {
+            foreach (int score in new[] { 650, 700, 701, 5000 })
+            {
+                Game.social.PostHighScore(score);
+            }
+            Game.social.GetHighScores();
+        });
+        Assert.Contains("leaderboard YOUR_LEADERBOARD_ID: 700, 650" + Environment.NewLine, board);
+    }
+
+    [Fact]
+    public void AFacebookShareWithoutAScreenshotSharesTheStoreLink()
+    {
+        Assert.Null(Game.screenshot.ImageData);
+        string log = StoreTests.Log(() => Input("GameController/Social PostFacebook"));
+        Assert.Contains("Facebook: shared https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier
+            + " \"Pixel Survival Game 2\" with http://www.studio.example/app/images/ps2.png", log);
+        Assert.Contains("success: FBPosted", log);
+        Assert.True(Program.Find("HUD/Gameover/Panel/Share").GetComponent<Button>().interactable);
+    }
+
+    [Fact]
+    public void TogglingSoundAndMusicSavesTheSettingAndMutes()
+    {
+        InAudioNode sfx = Program.Find("GameController/Sound/Sfx").GetComponent<InAudioNode>();
+        Assert.Equal(1f, sfx.volume);
+        Assert.True(Game.sound.SoundOn);
+
+        Input("GameController/Sound ToggleSound");
+        Input("GameController/Sound ToggleMusic");
+        Assert.Equal(0, PlayerPrefs.GetInt("sound"));
+        Assert.Equal(0, PlayerPrefs.GetInt("music"));
+        Assert.Equal(0f, sfx.volume);
+        Assert.False(Game.sound.SoundOn);
+        Assert.All(Game.sound.musicGroups, g => Assert.True(g.muted));
+
+        Launch();
+        Assert.Equal(0f, Program.Find("GameController/Sound/Sfx").GetComponent<InAudioNode>().volume);
+        Assert.All(Game.sound.musicGroups, g => Assert.True(g.muted));
+
+        Input("GameController/Sound ToggleMusic");
+        Assert.Equal(1, PlayerPrefs.GetInt("music"));
+        Assert.True(Game.sound.SoundOn);
+        Assert.All(Game.sound.musicGroups, g => Assert.False(g.muted));
+    }
+
+    [Fact]
+    public void AScreenshotFlashesAndWritesA400PixelWidePng()
+    {
+        Image flash = Program.Find("HUD/Flash").GetComponent<Image>();
+        Game.screenshot.ScreenIt();
+        Host.Run(0.3f);
+        Assert.True(flash.gameObject.activeSelf);
+        Assert.True(flash.color.a > 0.5f);
+
+        Host.Run(1f);
+        Assert.False(flash.gameObject.activeSelf);
+        byte[] png = File.ReadAllBytes(Path.Combine(dataPath, "screenshot.png"));
+        Assert.Equal(400, PngWidth(png));
+        Assert.Equal(400 * Screen.height / Screen.width, PngHeight(png));
+        Assert.Equal(png, Game.screenshot.ImageData);
+        Assert.Equal(400, Game.hud.gameover.screenshotImage.sprite.texture.width);
+    }
+
+    [Fact]
+    public void TheTimeCycleTintsTheBackgroundAndSwitchesTheTownMusicAndDecorations()
+    {
+        StartSinglePlayer();
+        TimeController time = Game.time;
+        SpriteRenderer sky = Program.Find("GameController/Background/Sky").GetComponent<SpriteRenderer>();
+        // The month's decoration (there may be none).
+        int month = DateTime.Now.Month;
+        string season = month == 12 ? "Xmas" : month == 2 ? "Cny" : month >= 8 && month <= 10 ? "MidAutumn" : null;
+        InMusicGroup day = Game.sound.musicGroups[season == "Xmas" ? 5 : 0];
+        InMusicGroup night = Game.sound.musicGroups[season == "Xmas" ? 5 : 1];
+        Assert.True(day.playing);
+
+        Host.Run(time.dayLength * 0.5f - time.Clock + 2f);
+        Assert.True(time.dayTime);
+        Assert.Equal(new Color(1f, 0.85f, 0.63f), sky.color);
+
+        Host.Run(time.dayLength * 0.7f - time.Clock + 2f);
+        Assert.False(time.dayTime);
+        Assert.Equal(new Color(0.25f, 0.25f, 0.25f), sky.color);
+        Assert.True(night.playing);
+        Assert.Equal(day == night, day.playing);
+        foreach (string name in new[] { "Xmas", "Cny", "MidAutumn" })
+        {
+            Assert.Equal(name == season, Program.Find("GameController/Events/" + name).activeSelf);
+        }
+        ParticleSystem particles = season == null ? null : Program.Find("GameController/Events/" + season + "/Particles").GetComponent<ParticleSystem>();
+        Assert.True(season == null || particles.isPlaying);
+
+        // A new day (the master's time) brings the day back.
+        time.SetTime(0f, 2);
+        Host.Run(1f);
+        Assert.True(time.dayTime);
+        Assert.Equal(Color.white, sky.color);
+        Assert.True(day.playing);
+        Assert.True(season == null || !particles.isPlaying);
+    }
+}
