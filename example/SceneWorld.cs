@@ -56,6 +56,8 @@ public static partial class Scene
         npc.dialogs = new[] { "The forest is quiet today." };
         npc.errorDialog = new[] { "You carry too much." };
         npc.quest = Catalogue.FirstQuest;
+        // A pit behind the exit: a player who falls in dies (InstaFuc).
+        Thing(forest.transform, "Pit", new Vector2(-10f, 0f), 0, Vector2.one, true, typeof(InstaFuc));
 
         ArenaMapController arena = (ArenaMapController)ZoneObject(root.transform, "Arena", typeof(ArenaMapController), Catalogue.Arena, 200f);
         BoxCollider2D gate = arena.gameObject.AddComponent<BoxCollider2D>();

@@ -1,0 +1,316 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WorldTests : InGameTest
+{
+    static Zone Forest
+    {
+        get { return Game.map.Zone(Catalogue.Forest.zoneId); }
+    }
+
+    static Zone Arena
+    {
+        get { return Game.map.Zone(Catalogue.Arena.zoneId); }
+    }
+
+    static Resource Node(ItemAsset item)
+    {
+        return Forest.GetComponentsInChildren<Resource>().Single(r => r.itemAsset == item);
+    }
+
+    static Unit[] Enemies(Zone zone)
+    {
+        return zone.GetComponentsInChildren<Unit>();
+    }
+
+    static T Placed<T>(ItemAsset item) where T : Trap
+    {
+        return Object.FindObjectsOfType<T>().Single(t => t.itemAsset == item);
+    }
+
+    // Holds the item and uses it where the player stands.
+    static void Place(ItemAsset item)
+    {
+        Hold(Give(item));
+        Input("HUD/InGame/Attack Down");
+        Input("HUD/InGame/Attack Up");
+    }
+
+    static string Said
+    {
+        get { return Shown("HUD/InGame/Conversation/Panel/Dialog"); }
+    }
+
+    [Fact]
+    public void SwingAtThePortalEntersTheForestAndTheExitBringsThePlayerBack()
+    {
+        StartSinglePlayer();
+        // Standing in the portal shows its title.
+        Assert.True(Active("World/Town/ForestPortal/Title"));
+        Hold(0);
+        Swing();
+        Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
+        Assert.Equal(Forest.entry.position, Player.Position);
+        Assert.Equal(2, Forest.GetComponentsInChildren<Resource>().Length);
+        Assert.Equal(2, Enemies(Forest).Length);
+
+        // A portal the player no longer stands in does nothing.
+        Input("World/Town/ArenaPortal TakeHit 1");
+        Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
+
+        Input("World/Forest/Exit TakeHit 1");
+        Assert.Equal(-1, Game.map.myCurrentZone);
+        Assert.Equal(Game.map.townEntry.position, Player.Position);
+        // The zone nobody is in starts over.
+        Assert.Empty(Forest.GetComponentsInChildren<Resource>());
+        Assert.Empty(Enemies(Forest));
+    }
+
+    [Fact]
+    public void AxeFellsTheTreeWhoseLootIsPickedUp()
+    {
+        Random.InitState(3);
+        StartSinglePlayer();
+        EnterForest();
+        Resource tree = Node(Catalogue.Tree);
+        Hold(1);
+        Swing();
+        Assert.Equal(2, tree.currentHp);
+        Swing();
+        Host.Run(1f);
+        Assert.False(tree.gameObject.activeSelf);
+
+        ItemDrop[] drops = Object.FindObjectsOfType<ItemDrop>();
+        Assert.NotEmpty(drops);
+        int wood = Count(Catalogue.Wood), apples = Count(Catalogue.Apple);
+        // The loot lands where the player stands; he steps off and back on to take it.
+        Vector3 spot = Player.Position;
+        MoveTo(Player, spot + new Vector3(3f, 0f, 0f));
+        MoveTo(Player, spot);
+        Assert.All(drops, d => Assert.False(d.gameObject.activeSelf));
+        Assert.Equal(drops.Length, Count(Catalogue.Wood) - wood + Count(Catalogue.Apple) - apples);
+    }
+
+    [Fact]
+    public void HarvestWantsTheNodesToolAtItsLevel()
+    {
+        StartSinglePlayer();
+        // A rock that needs a better pickaxe than the starting one.
+        Catalogue.Rock.minLevelReq = 2;
+        EnterForest();
+        Resource tree = Node(Catalogue.Tree), rock = Node(Catalogue.Rock);
+
+        Hold(0);
+        Swing();
+        Assert.Equal(4, tree.currentHp);
+        Assert.Equal(6, rock.currentHp);
+        Assert.NotEqual(Definitions.kNeedBetterEquipement, Shown("HUD/Message/Panel/Text"));
+
+        Hold(2);
+        Swing();
+        Assert.Equal(6, rock.currentHp);
+        Assert.Equal(4, tree.currentHp);
+        Assert.Equal(Definitions.kNeedBetterEquipement, Shown("HUD/Message/Panel/Text"));
+    }
+
+    [Fact]
+    public void SwordHitsAnEnemyForItsDamage()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Unit slime = Enemies(Forest)[0];
+        MoveTo(slime, Player.Position + new Vector3(1.2f, 0f, 0f));
+
+        // A swing while the sword is still being drawn does nothing.
+        Input("HUD/InGame/Inventory/Hotkeys/Slot_0 Down");
+        Input("Player(Clone)/Weapon Swing");
+        Assert.Equal(10, slime.hp);
+
+        Host.Run(0.5f);
+        Swing();
+        Assert.Equal(10 - Catalogue.Sword.Damage, slime.hp);
+
+        // Ammo held in hand has no melee damage.
+        Hold(Give(Catalogue.Missile));
+        Swing();
+        Assert.Equal(10 - Catalogue.Sword.Damage, slime.hp);
+
+        Hold(0);
+        Swing();
+        Assert.False(slime.alive);
+        Assert.False(slime.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PlacedSpikeTrapHurtsEnemiesUntilItWearsOut()
+    {
+        StartSinglePlayer();
+        // Three slimes this time: the trap lasts three uses.
+        Forest.enemyCount = 3;
+        EnterForest();
+        Place(Catalogue.SpikeTrap);
+        Assert.Equal(0, Count(Catalogue.SpikeTrap));
+        Trap trap = Placed<Trap>(Catalogue.SpikeTrap);
+        Assert.Equal(Catalogue.SpikeTrap.trapHP, trap.CurrentHP);
+
+        Unit[] slimes = Enemies(Forest);
+        Assert.Equal(3, slimes.Length);
+        MoveTo(slimes[0], trap.transform.position);
+        Assert.False(slimes[0].alive);
+        Assert.Equal(20, trap.CurrentHP);
+        MoveTo(slimes[1], trap.transform.position);
+        MoveTo(slimes[2], trap.transform.position);
+        Assert.False(slimes[2].alive);
+        Host.Run(0.6f);
+        Assert.False(trap.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TrapsArePlacedOnlyWhereTheZoneAllows()
+    {
+        StartSinglePlayer();
+        Place(Catalogue.SpikeTrap);
+        Assert.Equal(Definitions.kCantDropText, Shown("HUD/Message/Panel/Text"));
+        Assert.Equal(1, Count(Catalogue.SpikeTrap));
+
+        Input("World/Town/ArenaPortal TakeHit 1");
+        Input("HUD/InGame/Attack Down");
+        Input("HUD/InGame/Attack Up");
+        Assert.Equal(1, Count(Catalogue.SpikeTrap));
+        Assert.DoesNotContain(Object.FindObjectsOfType<Trap>(), t => t.itemAsset == Catalogue.SpikeTrap);
+    }
+
+    [Fact]
+    public void HealTrapHealsThePlayerInRangeUntilItExpires()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Player.TakeDamage(30);
+        Place(Catalogue.HealTrap);
+        LifeTimeTrap trap = Placed<LifeTimeTrap>(Catalogue.HealTrap);
+        Host.Run(1f);
+        Assert.Equal(75, Hp);
+
+        MoveTo(Player, trap.transform.position + new Vector3(5f, 0f, 0f));
+        Host.Run(2f);
+        Assert.Equal(75, Hp);
+        Host.Run(8f);
+        Assert.False(trap.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MissileTurretFiresAtAReportedEnemyAndSpendsAmmo()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Place(Catalogue.MissileTurret);
+        HousingMissle turret = Placed<HousingMissle>(Catalogue.MissileTurret);
+        Assert.Equal("0", turret.ammoText.text);
+
+        // A missile swung at the turret loads it.
+        Hold(Give(Catalogue.Missile, 2));
+        Swing();
+        Assert.Equal(1, turret.ammo);
+        Assert.Equal(1, Count(Catalogue.Missile));
+
+        // The slimes in its range were reported; at its next tick it fires at one.
+        Host.Run(4f);
+        Assert.Equal(0, turret.ammo);
+        Assert.Equal("0", turret.ammoText.text);
+        Assert.Single(Enemies(Forest), u => u.alive);
+        Host.Run(4f);
+        Assert.Single(Enemies(Forest), u => u.alive);
+    }
+
+    [Fact]
+    public void ArenaStartsOnEntryAndBringsItsBoss()
+    {
+        StartSinglePlayer();
+        Input("World/Town/ArenaPortal TakeHit 1");
+        Assert.Equal(Catalogue.Arena.zoneId, Game.map.myCurrentZone);
+        Assert.Equal(Arena.entry.position, Player.Position);
+        // Started: its gate closes so it cannot start twice.
+        Assert.False(Arena.GetComponent<Collider2D>().enabled);
+        Host.Run(6f);
+        Assert.NotEmpty(Enemies(Arena));
+        Assert.DoesNotContain(Enemies(Arena), u => u.unitAsset == Catalogue.Boss);
+
+        Host.Run(175f);
+        Assert.Equal(Definitions.kImminentBoss, Shown("HUD/Message/Panel/Text"));
+        Host.Run(5f);
+        Assert.Contains(Enemies(Arena), u => u.unitAsset == Catalogue.Boss);
+    }
+
+    [Fact]
+    public void ThePitKillsThePlayerAndBreaksTraps()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Transform pit = Program.Find("World/Forest/Pit").transform;
+        Place(Catalogue.SpikeTrap);
+        Trap trap = Placed<Trap>(Catalogue.SpikeTrap);
+        MoveTo(trap, pit.position);
+        Assert.False(trap.alive);
+
+        MoveTo(Player, pit.position);
+        Assert.True(Player.dead);
+        Host.Run(2f);
+        Assert.Equal("Forest", Shown("HUD/Gameover/Panel/Info"));
+    }
+
+    [Fact]
+    public void TheElderGivesHisQuestTakesTheWoodAndRemembersItIsDone()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Hold(0);
+        Swing();
+        Assert.Equal("Welcome, traveller.", Said);
+        Assert.Equal("Wood x3 > Coin x10", Shown("HUD/InGame/Conversation/Panel/Quest"));
+        Input("HUD/InGame/Conversation Next");
+        Assert.Equal("Cut 3 Wood in the forest and bring it to me.", Said);
+        Input("HUD/InGame/Conversation Next");
+        Assert.False(Active("HUD/InGame/Conversation/Panel"));
+
+        // Without the wood he only repeats himself.
+        Swing();
+        Assert.Equal("Welcome, traveller.", Said);
+        Give(Catalogue.Wood, 3);
+        Swing();
+        Assert.Equal("Thank you! Here are some coins.", Said);
+        Assert.Equal(0, Count(Catalogue.Wood));
+        Assert.Equal(10, Count(Catalogue.Coin));
+
+        // The next quest of the chain.
+        Swing();
+        Assert.Equal("The forest rocks hold good stone.", Said);
+
+        Launch();
+        Input("HUD/Menu/Main/Slot0 Select");
+        Input("GameController/Network Singleplayer");
+        EnterForest();
+        Hold(0);
+        Swing();
+        Assert.Equal("The forest rocks hold good stone.", Said);
+        Assert.Equal(10, Count(Catalogue.Coin));
+    }
+
+    [Fact]
+    public void QuestWaitsForRoomInTheBag()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Hold(0);
+        Swing();
+        Give(Catalogue.Wood, 3);
+        while (Game.hud.inventory.EmptySlotsOver(1))
+        {
+            Give(Catalogue.Sword);
+        }
+        Swing();
+        Assert.Equal(Definitions.kInventoryFullText, Shown("HUD/Message/Panel/Text"));
+        Assert.Equal(3, Count(Catalogue.Wood));
+        Assert.False(Catalogue.FirstQuest.completed);
+    }
+}
