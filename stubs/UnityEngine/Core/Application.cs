@@ -13,7 +13,6 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string bundleIdentifier { get { return Setting("GAME_BUNDLE_ID", "com.example.survival"); } }
         public static string version { get { return Setting("GAME_VERSION", "1.0"); } }
-        public static bool isEditor { get { return false; } }
         public static bool genuineCheckAvailable { get { return false; } }
         public static bool genuine { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
@@ -52,11 +51,5 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 }

@@ -4,7 +4,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public RenderTexture targetTexture { get; set; }
-        public float orthographicSize { get; set; } = 5f;
 
         public static Camera main
         {
@@ -18,7 +17,5 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public void Render() { }
     }
 }

@@ -66,7 +66,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return m_Live; } }
         internal override bool m_EnabledSelf { get { return m_Enabled; } }
     }
 }

@@ -146,7 +146,6 @@ namespace UnityEngine
         public static void LoadScene(int index) { s_Scene = index; }
         public static void PressKey(KeyCode key) { s_KeysPending.Add(key); }
         public static void ApplicationQuit() { Broadcast("OnApplicationQuit"); }
-        public static void ApplicationPause(bool pause) { Broadcast("OnApplicationPause", pause); }
 
         internal static MethodInfo FindMethod(Type type, string name, int argCount)
         {

@@ -38,7 +38,5 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) { Host.s_Invokes.Add(new Host.Invocation(this, methodName, Time.s_Time + time)); }
-        public void CancelInvoke() { Host.s_Invokes.RemoveAll(i => i.m_Target == this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -106,7 +106,6 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public float gravityScale { get; set; } = 1f;
 
         public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
     }

@@ -42,7 +42,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Data.ints.TryGetValue(key, out int v) ? v : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Data.floats.TryGetValue(key, out float v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Data.strings.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { Store s = Data; return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); }
 
         public static void SetInt(string key, int value)
         {
@@ -58,23 +57,9 @@ namespace UnityEngine
             Save();
         }
 
-        public static void SetString(string key, string value)
-        {
-            Data.Remove(key);
-            s_Store.strings[key] = value;
-            Save();
-        }
-
         public static void DeleteKey(string key)
         {
             Data.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            _ = Data;
-            s_Store = new Store();
             Save();
         }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
-        public bool flipY { get; set; }
-        public int sortingOrder { get; set; }
     }
 
     public class ParticleSystem : Component
