@@ -312,7 +312,7 @@ public class GameController : MonoBehaviour {
 
             if(cloud)
             {
-            social.SaveToCloud();
+            social.LoadAndSaveToCloud();
             }
 		}
 

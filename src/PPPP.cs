@@ -729,7 +729,7 @@ public class PPPP : MonoBehaviour , IStoreListener
                     GameController.instance.sound.PlaySfx(Sfx.combineSuccess);
                     GameController.instance.hud.characterCreate.UpdateGemText();
                     GameController.instance.goods.HasPurchased();
-                    GameController.instance.social.SaveToCloud();
+                    GameController.instance.social.LoadAndSaveToCloud();
                     break;
                 default:
                     break;

@@ -200,7 +200,7 @@ public class SocialController : MonoBehaviour {
 		}
 	}
 
-	private void LoadAndSaveToCloud () {
+	public void LoadAndSaveToCloud () {
 		if (PlayGamesPlatform.Instance.IsAuthenticated ()) {
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			savedGameClient.OpenWithAutomaticConflictResolution (filename, DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, LoadAndSaveToCloudCallback);

@@ -172,8 +172,6 @@ public class ServicesTests : SceneTest
         StartSinglePlayer();
         InventoryManager bag = Game.hud.inventory;
         Game.goods.AddGem(5);
-        // The session's first cloud save finds no open cloud file and fails (reported); the next one writes.
-        Input("GameController Save");
         Input("GameController Save");
         string cloud = Path.Combine(dataPath, "playgames-saves");
         Assert.Equal(ES2.LoadRaw(Definitions.m_CharacterSavePath), File.ReadAllBytes(Path.Combine(cloud, "cloudsave")));
