@@ -14,7 +14,6 @@ public class InAudioNode : MonoBehaviour
 {
     public List<InAudioNode> _getChildren = new List<InAudioNode>();
     public float volume = 1f;
-    public int timesPlayed;
 }
 
 public class InMusicNode : MonoBehaviour
@@ -30,12 +29,9 @@ public class InMusicGroup : InMusicNode
 
 public static class InAudio
 {
+    // No sound plays here.
     public static void Play(GameObject gameObject, InAudioNode audioNode)
     {
-        if (audioNode != null)
-        {
-            audioNode.timesPlayed++;
-        }
     }
 
     public static void SetVolumeForAudioFolder(InAudioNode folder, float volume)

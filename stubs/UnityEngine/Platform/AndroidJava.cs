@@ -1,19 +1,11 @@
-// Stand-in for UnityEngine (the Unity engine): AndroidJavaObject/AndroidJavaClass — there is no Android here: each call is recorded and printed, reads give default values.
+// Stand-in for UnityEngine (the Unity engine): AndroidJavaObject/AndroidJavaClass — there is no Android here: each call is printed, reads give default values.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        public static readonly List<string> calls = new List<string>();
-
         readonly string className;
-
-        static AndroidJavaObject()
-        {
-            Host.Cleared += () => calls.Clear();
-        }
 
         public AndroidJavaObject(string className, params object[] args) : this(className, "<init>")
         {
@@ -27,9 +19,7 @@ namespace UnityEngine
 
         void Note(string member)
         {
-            string line = "AndroidJava: " + className + "." + member;
-            calls.Add(line);
-            Console.WriteLine(line);
+            Console.WriteLine("AndroidJava: " + className + "." + member);
         }
 
         public T GetStatic<T>(string fieldName)
