@@ -60,7 +60,7 @@ public static class Definitions
     public const string kNotEnoughtGems = "Not enough gems";
     public const string kOutOfAmmoCustom = "Out of %s";
     public const string kSelectToSplit = "Select a stack to split";
-    public const string kShareTextText = "Come and survive with me in Pixel Survival Game 2! ";
+    public const string kShareTextText = "Come and survive with me! ";
     public const string kUnlockedCharacter = "%s unlocked!";
 
     public static bool FakeFuck()

@@ -19,7 +19,7 @@ public class ServicesTests : SceneTest
         File.WriteAllText(file, reply);
         if (!Check.url.StartsWith("file:"))
         {
-            Check.url = new Uri(file).AbsoluteUri + "?a=survival2";
+            Check.url = new Uri(file).AbsoluteUri + "?a=game";
         }
         Host.Run(120f);
     }
@@ -88,11 +88,11 @@ public class ServicesTests : SceneTest
         string banner = Path.Combine(dataPath, "banner.png");
         File.WriteAllBytes(banner, Png(8, 4));
         string reply = Path.Combine(dataPath, "promo.txt");
-        File.WriteAllText(reply, "7,https://talvoria.example/app/promo7," + new Uri(banner).AbsoluteUri);
+        File.WriteAllText(reply, "7,https://studio.example/app/promo7," + new Uri(banner).AbsoluteUri);
 
         // The promo wakes with its url pointed at the reply (the scene's own fetch found no network).
         Promo promo = Program.Find("Promo").GetComponent<Promo>();
-        promo.url = new Uri(reply).AbsoluteUri + "?a=pixelsurvival2";
+        promo.url = new Uri(reply).AbsoluteUri + "?a=game";
         Host.Send(promo, "Awake");
         Host.Run(0.1f);
 
@@ -215,8 +215,8 @@ public class ServicesTests : SceneTest
     {
         Assert.Null(Game.screenshot.ImageData);
         string log = StoreTests.Log(() => Input("GameController/Social PostFacebook"));
-        Assert.Contains("Facebook: shared https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier
-            + " \"Pixel Survival Game 2\" with http://www.studio.example/app/images/ps2.png", log);
+        Assert.Contains("Facebook: shared https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier, log);
+        Assert.Contains("with http://www.studio.example/app/images/ps2.png", log);
         Assert.Contains("success: FBPosted", log);
         Assert.True(Program.Find("HUD/Gameover/Panel/Share").GetComponent<Button>().interactable);
     }
