@@ -49,7 +49,7 @@ public class ServicesTests : SceneTest
     {
         Assert.False(ServerCheck.UPDATED);
         long ts = Now;
-        ServerReplies(ts + ",1.5,1,2.25,7,10.0.0.7,0,0");
+        ServerReplies(ts + ",1.5,1,2.25,7,127.0.0.1,0,0");
 
         Assert.True(ServerCheck.UPDATED);
         Assert.Equal(ts, ServerCheck.TS);
@@ -57,7 +57,7 @@ public class ServicesTests : SceneTest
         Assert.True(ServerCheck.NEEDUPDATE);
         Assert.Equal(2.25f, ServerCheck.SERVERBUILDVER);
         Assert.Equal(7, PlayerPrefs.GetInt("dds"));
-        Assert.Equal("10.0.0.7", ServerCheck.MYIP);
+        Assert.Equal("127.0.0.1", ServerCheck.MYIP);
         Assert.False(ServerCheck.CUSTOMLOG);
         Assert.False(ServerCheck.GOOGLEREQUIRED);
 
@@ -73,7 +73,7 @@ public class ServicesTests : SceneTest
         ServerReplies("");
         Assert.False(ServerCheck.UPDATED);
 
-        ServerReplies(Now + ",1.5,0,2.25,7,10.0.0.7,1,1");
+        ServerReplies(Now + ",1.5,0,2.25,7,127.0.0.1,1,1");
         Assert.True(ServerCheck.UPDATED);
         Assert.False(ServerCheck.NEEDUPDATE);
         Assert.True(ServerCheck.CUSTOMLOG);
@@ -133,7 +133,7 @@ public class ServicesTests : SceneTest
         ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
         Launch();
         CreateCharacter(0, "Alice");
-        ServerReplies(Now + ",1.5,0,2.25,7,10.0.0.7,0,0");
+        ServerReplies(Now + ",1.5,0,2.25,7,127.0.0.1,0,0");
         Input("GameController/Network Singleplayer");
 
         Assert.False(Game.goods.timeCheat);
@@ -155,7 +155,7 @@ public class ServicesTests : SceneTest
         ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
         Launch();
         CreateCharacter(0, "Alice");
-        ServerReplies(Now + 3 * 86400 + ",1.5,0,2.25,7,10.0.0.7,0,0");
+        ServerReplies(Now + 3 * 86400 + ",1.5,0,2.25,7,127.0.0.1,0,0");
         Input("GameController/Network Singleplayer");
 
         Assert.True(Game.goods.timeCheat);
