@@ -29,13 +29,36 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public class RewardBasedVideoAd
+    // What both kinds of ad share: a load answered on the next frame, and the loaded state that a show uses up.
+    public abstract class LoadableAd
     {
-        static RewardBasedVideoAd instance;
-        bool loaded;
-
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        bool loaded;
+
+        protected void Load(AdRequest request, string adUnitId)
+        {
+            AdClock.Load(request, adUnitId, () => { loaded = true; AdClock.Raise(OnAdLoaded, this, EventArgs.Empty); },
+                args => AdClock.Raise(OnAdFailedToLoad, this, args));
+        }
+
+        public bool IsLoaded()
+        {
+            return loaded;
+        }
+
+        protected bool UseLoaded()
+        {
+            bool was = loaded;
+            loaded = false;
+            return was;
+        }
+    }
+
+    public class RewardBasedVideoAd : LoadableAd
+    {
+        static RewardBasedVideoAd instance;
+
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
@@ -57,22 +80,15 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            AdClock.Load(request, adUnitId, () => { loaded = true; AdClock.Raise(OnAdLoaded, this, EventArgs.Empty); },
-                args => AdClock.Raise(OnAdFailedToLoad, this, args));
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load(request, adUnitId);
         }
 
         public void Show()
         {
-            if (!loaded)
+            if (!UseLoaded())
             {
                 return;
             }
-            loaded = false;
             AdClock.Raise(OnAdOpening, this, EventArgs.Empty);
             AdClock.Raise(OnAdStarted, this, EventArgs.Empty);
             AdClock.Raise(OnAdRewarded, this, new Reward());
@@ -80,13 +96,10 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class InterstitialAd
+    public class InterstitialAd : LoadableAd
     {
         readonly string adUnitId;
-        bool loaded;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public InterstitialAd(string adUnitId)
@@ -96,22 +109,15 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            AdClock.Load(request, adUnitId, () => { loaded = true; AdClock.Raise(OnAdLoaded, this, EventArgs.Empty); },
-                args => AdClock.Raise(OnAdFailedToLoad, this, args));
-        }
-
-        public bool IsLoaded()
-        {
-            return loaded;
+            Load(request, adUnitId);
         }
 
         public void Show()
         {
-            if (!loaded)
+            if (!UseLoaded())
             {
                 return;
             }
-            loaded = false;
             AdClock.Raise(OnAdClosed, this, EventArgs.Empty);
         }
     }
