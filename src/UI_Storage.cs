@@ -87,6 +87,7 @@ public class UI_Storage : MonoBehaviour
             items[i].quantity = items[i].Quantity;
         }
         ES2.Save(items, SavePath);
+        GameController.instance.hud.inventory.Save();
     }
 
     void Refresh(int slot)
