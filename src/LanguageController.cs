@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// Translates message keys into the current language. The keys are the English texts, so
+/// Translates message keys into the current language. The keys are English texts or set below, so
 /// English needs no file; another language is read in Awake from "lang_[code].txt" in the
 /// data folder, one "key[tab]text" pair a line. A key without a text comes back as it is, since
 /// server reasons and already translated texts are passed through again.
@@ -12,7 +12,7 @@ public class LanguageController : MonoBehaviour
 {
     public string language = "en";
 
-    private Dictionary<string, string> texts = new Dictionary<string, string>();
+    private Dictionary<string, string> texts = new Dictionary<string, string> { { "Looted", "Looted %s" } };
 
     void Awake()
     {
