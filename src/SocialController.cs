@@ -267,8 +267,8 @@ public class SocialController : MonoBehaviour {
 	public void LoadFromCloud () {
 
 		// Loading replaces local progress, so it asks the player first, and only Load goes on to
-		// LoadGameData.
-		GameController.instance.hud.yesNoPrompt.ShowPrompt (Definitions.kConfirmLoadText, LoadGameData, GameController.instance.lang.Translate (Definitions.kLoad), null, GameController.instance.lang.Translate (Definitions.kCancel));
+		// open the cloud file and read it.
+		GameController.instance.hud.yesNoPrompt.ShowPrompt (Definitions.kConfirmLoadText, LoadSaveMetaDataAndRestore, GameController.instance.lang.Translate (Definitions.kLoad), null, GameController.instance.lang.Translate (Definitions.kCancel));
 
 
 	}
@@ -281,16 +281,7 @@ public class SocialController : MonoBehaviour {
 	}
 
 	public void OnSavedGameDataRead (SavedGameRequestStatus status, byte[] data) {
-		//as long as all goes well
-		if (status == SavedGameRequestStatus.Success) {
-
-			// This parses the local save, not the downloaded bytes, and only logs one field from
-			// it.
-			JSONNode obj = JSON.Parse (ES2.LoadRawString (Definitions.m_CharacterSavePath));
-
-			Debug.Log ("OnSavedGameDataRead " + obj ["monsterhunt"].AsInt);
-
-		}
+		OnSavedGameDataUIDRead (status, data);
 	}
 
 	void InitCallback () {
