@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): AndroidJavaObject/AndroidJavaClass — there is no Android here: each call is printed, reads give default values.
+// Stand-in for UnityEngine (the Unity engine): AndroidJavaObject/AndroidJavaClass — there is no Android here: each call is printed with its arguments, a read of an object gives a stand-in object of that name, other reads give default values.
 using System;
 
 namespace UnityEngine
@@ -7,42 +7,54 @@ namespace UnityEngine
     {
         readonly string className;
 
-        public AndroidJavaObject(string className, params object[] args) : this(className, "<init>")
+        public AndroidJavaObject(string className, params object[] args) : this(className, "<init>", args)
         {
         }
 
-        protected AndroidJavaObject(string className, string how)
+        // A null how makes the stand-in of an object read, which no call made.
+        protected AndroidJavaObject(string className, string how, params object[] args)
         {
             this.className = className;
-            Note(how);
+            if (how != null)
+            {
+                Note(how, args);
+            }
         }
 
-        void Note(string member)
+        void Note(string member, object[] args)
         {
-            Console.WriteLine("AndroidJava: " + className + "." + member);
+            Console.WriteLine("AndroidJava: " + className + "." + member + "(" + string.Join(", ", Array.ConvertAll(args, a => a ?? "null")) + ")");
+        }
+
+        T Read<T>(string member, object[] args)
+        {
+            Note(member, args);
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member, null, args) : default(T);
         }
 
         public T GetStatic<T>(string fieldName)
         {
-            Note(fieldName);
-            return default(T);
+            return Read<T>(fieldName, new object[0]);
         }
 
         public T Get<T>(string fieldName)
         {
-            Note(fieldName);
-            return default(T);
+            return Read<T>(fieldName, new object[0]);
         }
 
         public T Call<T>(string methodName, params object[] args)
         {
-            Note(methodName);
-            return default(T);
+            return Read<T>(methodName, args);
         }
 
         public void Call(string methodName, params object[] args)
         {
-            Note(methodName);
+            Note(methodName, args);
+        }
+
+        public override string ToString()
+        {
+            return className;
         }
 
         public void Dispose()
