@@ -1,7 +1,11 @@
-// Stand-in for UnityEngine (the Unity engine): WWW — file:// read from disk, loopback http(s) through HttpClient, any other host fails at once without sending.
+// Stand-in for UnityEngine (the Unity engine): WWW — file:// read from disk, loopback http(s) through HttpClient, the game's own server hosts to the address GAME_SERVER names, any other host fails at once without sending.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using System.Reflection.Metadata;
+using System.Reflection.Metadata.Ecma335;
+using System.Reflection.PortableExecutable;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -10,6 +14,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(5) };
+        static readonly Lazy<HashSet<string>> serverHosts = new Lazy<HashSet<string>>(ServerHosts);
 
         volatile bool done;
         byte[] data;
@@ -22,6 +27,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             Uri uri;
+            Uri server;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri))
             {
                 Finish(null, "Malformed URL");
@@ -41,10 +47,48 @@ namespace UnityEngine
             {
                 Task.Run(() => Fetch(uri, form));
             }
+            else if ((server = ToGameServer(uri)) != null)
+            {
+                Task.Run(() => Fetch(server, form));
+            }
             else
             {
                 Finish(null, "Cannot resolve destination host");
             }
+        }
+
+        // A request for one of the game's own server hosts goes, with its path and query, to the loopback address
+        // GAME_SERVER names, as a hosts entry would; null when the setting is unset or the host is another.
+        static Uri ToGameServer(Uri uri)
+        {
+            Uri server;
+            string setting = Environment.GetEnvironmentVariable("GAME_SERVER");
+            if (string.IsNullOrEmpty(setting) || !Uri.TryCreate(setting, UriKind.Absolute, out server) || !server.IsLoopback)
+            {
+                return null;
+            }
+            return serverHosts.Value.Contains(uri.Host) ? new Uri(server, uri.PathAndQuery) : null;
+        }
+
+        // The game's own server hosts: those of the scripts' http(s) addresses of .php scripts, read from the
+        // string literals compiled into this assembly (store pages are only opened with OpenURL, never fetched).
+        static HashSet<string> ServerHosts()
+        {
+            HashSet<string> hosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            using (PEReader pe = new PEReader(File.OpenRead(typeof(WWW).Assembly.Location)))
+            {
+                MetadataReader metadata = pe.GetMetadataReader();
+                for (UserStringHandle h = MetadataTokens.UserStringHandle(1); !h.IsNil; h = metadata.GetNextHandle(h))
+                {
+                    Uri literal;
+                    if (Uri.TryCreate(metadata.GetUserString(h), UriKind.Absolute, out literal) && (literal.Scheme == "http" || literal.Scheme == "https")
+                        && literal.AbsolutePath.EndsWith(".php"))
+                    {
+                        hosts.Add(literal.Host);
+                    }
+                }
+            }
+            return hosts;
         }
 
         async Task Fetch(Uri uri, WWWForm form)
