@@ -10,6 +10,7 @@ public static class Program
 {
     public static void Main()
     {
+        GameServer.Start();
         Host.SceneLoader = index => Scene.Build();
         Scene.Build();
         Host.Run(1f);
