@@ -1,11 +1,10 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 // The start: does the engine's part. It builds the scene, then reads one line at a time from standard input
-// and delivers it like a button press, running frames between lines at the game's frame rate.
+// and delivers it to the scene's controls (Controls), running frames between lines at the game's frame rate.
 public static class Program
 {
     public static void Main()
@@ -60,33 +59,44 @@ public static class Program
         }
         if (words.Length < 2)
         {
-            return "a line is: <object path> <method> [argument], type <object path> <text>, wait <seconds> or look";
+            return "a line is: <control path> <event>, type <input field path> <text>, wait <seconds> or look";
         }
         return Press(words[0], words[1], words.Length > 2 ? words[2] : null);
     }
 
+    // A path of object names from a root; "Name#n" is the n-th (from 0) of the children of that name.
     public static GameObject Find(string path)
     {
-        string[] parts = path.Split('/', 2);
-        foreach (GameObject root in Host.Roots())
+        Transform found = null;
+        foreach (string part in path.Split('/'))
         {
-            if (root.name == parts[0])
+            string[] name = part.Split('#');
+            int n = 0;
+            if (name.Length > 2 || (name.Length == 2 && !int.TryParse(name[1], out n)))
             {
-                if (parts.Length == 1)
-                {
-                    return root;
-                }
-                Transform child = root.transform.Find(parts[1]);
-                if (child != null)
-                {
-                    return child.gameObject;
-                }
+                return null;
+            }
+            System.Collections.Generic.IEnumerable<Transform> children = found == null
+                ? Host.Roots().Select(g => g.transform) : found.Cast<Transform>();
+            found = children.Where(c => c.name == name[0]).Skip(n).FirstOrDefault();
+            if (found == null)
+            {
+                return null;
             }
         }
-        return null;
+        return found.gameObject;
     }
 
-    static string Press(string path, string method, string argument)
+    static string Press(string path, string name, string argument)
+    {
+        if (argument != null)
+        {
+            return "a control's event takes no argument: " + path + " " + name;
+        }
+        return Controls.Run(Find(path), path, name);
+    }
+
+    static string Type(string path, string text)
     {
         GameObject target = Find(path);
         if (target == null)
@@ -96,63 +106,6 @@ public static class Program
         if (!target.activeInHierarchy)
         {
             return path + " is not shown";
-        }
-        foreach (MonoBehaviour behaviour in target.GetComponents<MonoBehaviour>())
-        {
-            MethodInfo info = behaviour.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                .FirstOrDefault(m => m.Name == method && m.GetParameters().Length <= 1);
-            if (info == null)
-            {
-                continue;
-            }
-            if (!behaviour.enabled)
-            {
-                return path + " is not enabled";
-            }
-            ParameterInfo[] parameters = info.GetParameters();
-            object[] args = new object[parameters.Length];
-            if (parameters.Length == 1)
-            {
-                if (argument == null)
-                {
-                    if (!parameters[0].HasDefaultValue)
-                    {
-                        return method + " needs an argument";
-                    }
-                    args[0] = parameters[0].DefaultValue;
-                }
-                else
-                {
-                    try
-                    {
-                        Type type = parameters[0].ParameterType;
-                        args[0] = type.IsEnum ? Enum.Parse(type, argument) : Convert.ChangeType(argument, type, CultureInfo.InvariantCulture);
-                    }
-                    catch (Exception)
-                    {
-                        return "cannot pass " + argument + " to " + method;
-                    }
-                }
-            }
-            try
-            {
-                info.Invoke(behaviour, args);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
-            return null;
-        }
-        return "no method " + method + " on " + path;
-    }
-
-    static string Type(string path, string text)
-    {
-        GameObject target = Find(path);
-        if (target == null)
-        {
-            return "no object at " + path;
         }
         UnityEngine.UI.InputField field = target.GetComponent<UnityEngine.UI.InputField>();
         if (field != null)

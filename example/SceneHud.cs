@@ -1,4 +1,5 @@
-// The scene's HUD: the menu, character creation and every in-game panel the scripts reach.
+// The scene's HUD: the menu, character creation and every in-game panel the scripts reach, each control wired to its handler.
+using System;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -31,12 +32,28 @@ public static partial class Scene
             hud.status.icons[i] = Panel(hud.status.transform, statuses[i], false);
         }
         hud.attackButton = Add<UI_AttackButton>(g, "Attack");
+        Controls.On(hud.attackButton.gameObject, "Down", hud.attackButton.Down);
+        Controls.On(hud.attackButton.gameObject, "Up", hud.attackButton.Up);
+        foreach (string side in new[] { "Left", "Right" })
+        {
+            UI_MoveButton move = Add<UI_MoveButton>(g, side);
+            move.left = side == "Left";
+            Controls.On(move.gameObject, "Down", move.Down);
+            Controls.On(move.gameObject, "Up", move.Up);
+        }
+        Button(g, "Jump", () => Gc.player.Jump());
+        Button(g, "Save", () => Gc.Save());
+        Button(g, "BackToTown", () => Gc.BackToTown());
+        Button(g, "Suicide", () => Gc.Suicide());
+        Button(g, "Quit", () => Gc.Quit());
         Inventory(g);
         Storage(g);
         hud.crafting = Crafting(g, "Crafting", Catalogue.Recipes);
+        Button(g, "CraftingButton", hud.crafting.Show);
         hud.workbenchCrafting = Crafting(g, "WorkbenchCrafting", null);
         hud.workbenchCrafting.gameObject.SetActive(false);
         Combine(g);
+        Button(g, "CombineButton", hud.combine.Show);
         hud.itemInfo = ItemInfo(g, "ItemInfo", false);
         Chat(g);
         CharacterInfo(g);
@@ -45,7 +62,8 @@ public static partial class Scene
         hud.playerList.panel = Panel(hud.playerList.transform, "Panel", false);
         hud.playerList.list = UI(hud.playerList.panel.transform, "List").transform;
         hud.playerList.entryPrefab = entryPrefab;
-        hud.playerListButton = Button(g, "PlayerListButton", false);
+        Controls.Rows(hud.playerList.list, "Click", hud.playerList.AddFriend);
+        hud.playerListButton = Controls.Click(Button(g, "PlayerListButton", false), hud.playerList.Toggle);
         hud.playerIndicator = Add<UI_PlayerIndicator>(g, "Indicator");
         hud.playerIndicator.container = UI(hud.playerIndicator.transform, "Arrows").transform;
         hud.playerIndicator.arrowPrefab = arrowPrefab;
@@ -53,30 +71,41 @@ public static partial class Scene
         hud.deathCountDown = Add<UI_DeathCountDown>(g, "DeathCountDown");
         hud.deathCountDown.panel = Panel(hud.deathCountDown.transform, "Panel", false);
         hud.deathCountDown.timeText = Label(hud.deathCountDown.panel.transform, "Time");
+        Button(hud.deathCountDown.panel.transform, "Resurrect", hud.deathCountDown.ResurrectAtTown);
 
         hud.trade = Add<UI_Trade>(g, "Trade");
         hud.trade.panel = Panel(hud.trade.transform, "Panel", false);
         hud.trade.itemImage = Img(hud.trade.panel.transform, "Item");
         hud.trade.itemText = Label(hud.trade.panel.transform, "Text");
         hud.trade.priceInput = Add<InputField>(hud.trade.panel.transform, "Price");
+        Button(hud.trade.panel.transform, "Post", hud.trade.Post);
+        Button(hud.trade.panel.transform, "Close", hud.trade.Hide);
 
         hud.sellScreen = Add<UI_SellScreen>(g, "SellScreen");
         hud.sellScreen.panel = Panel(hud.sellScreen.transform, "Panel", false);
         hud.sellScreen.priceText = Label(hud.sellScreen.panel.transform, "Price");
+        GameObject sellBox = Img(hud.sellScreen.panel.transform, "SellBox").gameObject;
+        Controls.On(sellBox, "Enter", hud.sellScreen.Enter);
+        Controls.On(sellBox, "Exit", hud.sellScreen.Exit);
+        Button(hud.sellScreen.panel.transform, "Close", hud.sellScreen.Hide);
+        Button(g, "SellButton", hud.sellScreen.Show);
 
         hud.uiIap = Add<UI_Iap>(g, "Iap");
         hud.uiIap.panel = Panel(hud.uiIap.transform, "Panel", false);
         hud.uiIap.prices = new Text[5];
         for (int i = 0; i < hud.uiIap.prices.Length; i++)
         {
-            hud.uiIap.prices[i] = Label(hud.uiIap.panel.transform, "Price" + i);
+            int product = i;
+            hud.uiIap.prices[i] = Label(Button(hud.uiIap.panel.transform, "Buy" + i, () => hud.uiIap.Buy(product)).transform, "Price");
         }
+        Button(hud.uiIap.panel.transform, "Close", hud.uiIap.Hide);
+        Button(g, "GemShop", hud.uiIap.Show);
 
         hud.salePromo = Add<SalePromo>(g, "SalePromo");
         hud.salePromo.text = Tmp(hud.salePromo.transform, "Text");
-        hud.disconnectButton = Button(g, "Disconnect", false);
-        UI_AddFriend addFriend = Add<UI_AddFriend>(g, "AddFriend");
-        addFriend.input = Add<TMP_InputField>(addFriend.transform, "Input");
+        Button(hud.salePromo.transform, "Buy", hud.salePromo.Buy);
+        Button(hud.salePromo.transform, "Close", hud.salePromo.Hide);
+        hud.disconnectButton = Controls.Click(Button(g, "Disconnect", false), () => Gc.networkManager.DisconnectAndSync());
 
         hud.conversation = Add<UI_Conversation>(g, "Conversation");
         GameObject talk = Panel(hud.conversation.transform, "Panel", false);
@@ -85,10 +114,13 @@ public static partial class Scene
         hud.conversation.title = Label(talk.transform, "Title");
         hud.conversation.dialog = Label(talk.transform, "Dialog");
         hud.conversation.questText = Label(talk.transform, "Quest");
+        Button(talk.transform, "Next", hud.conversation.Next);
 
         hud.friendRequest = Add<UI_FriendRequest>(g, "FriendRequest");
         hud.friendRequest.panel = Panel(hud.friendRequest.transform, "Panel", false);
         hud.friendRequest.text = Label(hud.friendRequest.panel.transform, "Text");
+        Button(hud.friendRequest.panel.transform, "Accept", hud.friendRequest.Accept);
+        Button(hud.friendRequest.panel.transform, "Decline", hud.friendRequest.Decline);
 
         // Over both the menu and the game.
         hud.gameover = Add<UI_Gameover>(t, "Gameover");
@@ -97,7 +129,9 @@ public static partial class Scene
         hud.gameover.screenshotImage = Img(over.transform, "Screenshot");
         hud.gameover.info = Label(over.transform, "Info");
         Img(over.transform, "Promo");
-        Button(over.transform, "Share");
+        Button(over.transform, "Share", () => Gc.social.PostFacebook());
+        Button(over.transform, "ShareOthers", () => Gc.social.ShareOthers());
+        Button(over.transform, "Continue", () => Gc.Restart());
 
         hud.message = Add<UI_Message>(t, "Message");
         hud.message.panel = Panel(hud.message.transform, "Panel", false);
@@ -107,8 +141,8 @@ public static partial class Scene
         GameObject prompt = Panel(hud.yesNoPrompt.transform, "Panel", false);
         hud.yesNoPrompt.panel = prompt;
         hud.yesNoPrompt.text = Label(prompt.transform, "Text");
-        hud.yesNoPrompt.yesText = Label(prompt.transform, "Yes");
-        hud.yesNoPrompt.noText = Label(prompt.transform, "No");
+        hud.yesNoPrompt.yesText = Button(prompt.transform, "Yes", hud.yesNoPrompt.Yes).GetComponentInChildren<Text>(true);
+        hud.yesNoPrompt.noText = Button(prompt.transform, "No", hud.yesNoPrompt.No).GetComponentInChildren<Text>(true);
 
         hud.loading = Panel(t, "Loading", false);
         Label(hud.loading.transform, "Text", "Loading...");
@@ -132,18 +166,44 @@ public static partial class Scene
             slot.sprite = Img(slot.transform, "Portrait");
             slot.nickname = Label(slot.transform, "Nickname");
             slot.level = Tmp(slot.transform, "Race");
-            slot.deleteButton = Button(slot.transform, "Delete", false);
+            slot.deleteButton = Controls.Click(Button(slot.transform, "Delete", false), slot.Delete);
+            Controls.Click(slot.gameObject, slot.Select);
         }
-        hud.menu.friendsListButton = Button(main, "Friends");
-        Button(main, "AdForGems", false);
-        Button(main, "Restore", false);
+        Controls.Click(Button(main, "AdForGems", false), () => Gc.adPromo.WatchAdForGems());
+        Controls.Click(Button(main, "Restore", false), () => Gc.pppp.RestorePurchases());
+        Button(main, "Sound", () => Gc.sound.ToggleSound());
+        Button(main, "Music", () => Gc.sound.ToggleMusic());
+        Button(main, "Rate", () => Gc.Rate());
+        Button(main, "Leaderboard", () => Gc.social.GetHighScores());
+        Button(main, "CloudLoad", () => Gc.social.LoadFromCloud());
         Img(main, "Promo");
 
         hud.menu.readyScreen = UI(m, "Ready");
-        Label(hud.menu.readyScreen.transform, "Title", "Single player or multiplayer?");
-        hud.menu.friendsList = UI(hud.menu.readyScreen.transform, "FriendsList").transform;
+        Transform ready = hud.menu.readyScreen.transform;
+        Label(ready, "Title", "Single player or multiplayer?");
+        Button(ready, "Singleplayer", () => Gc.networkManager.Singleplayer());
+        Button(ready, "Multiplayer", () => Gc.networkManager.Multiplayer());
+        Button(ready, "FindGame", () => Gc.networkManager.FindGame());
+        Button(ready, "CreatePrivateRoom", () => Gc.networkManager.CreatePrivateRoom());
+        Button(ready, "Back", () =>
+        {
+            Gc.networkManager.Disconnect();
+            hud.menu.MainMenu();
+        });
+        hud.menu.friendsListButton = Button(ready, "Friends", () => Gc.networkManager.FindFriends());
+        Button(ready, "ClearFriends", () => Gc.friends.Clear());
+        hud.menu.friendsList = UI(ready, "FriendsList").transform;
+        Controls.Rows(hud.menu.friendsList, "Click", hud.menu.JoinFriend);
+        Controls.Rows(hud.menu.friendsList, "Remove", hud.menu.RemoveFriend);
+        UI_AddFriend addFriend = Add<UI_AddFriend>(ready, "AddFriend");
+        addFriend.input = Add<TMP_InputField>(addFriend.transform, "Input");
+        Button(addFriend.transform, "Add", addFriend.AddFriend);
+        Button(addFriend.transform, "Cancel", addFriend.Cancel);
+        Button(ready, "AddFriendButton", () => addFriend.gameObject.SetActive(true));
         hud.menu.roomScreen = UI(m, "Room");
         Label(hud.menu.roomScreen.transform, "Title", "Players in the room");
+        Button(hud.menu.roomScreen.transform, "Start", () => Gc.networkManager.StartingGame());
+        Button(hud.menu.roomScreen.transform, "Leave", () => Gc.networkManager.Disconnect());
         hud.menu.roomList = UI(hud.menu.roomScreen.transform, "List").transform;
         hud.menu.uid = Label(m, "Uid");
         hud.menu.entryPrefab = entryPrefab;
@@ -159,8 +219,12 @@ public static partial class Scene
         race.races = new[] { Catalogue.Human, Catalogue.Elf };
         race.raceName = Label(race.transform, "Name");
         race.price = Label(race.transform, "Price");
-        race.buyButton = Button(race.transform, "Buy", false);
+        race.buyButton = Controls.Click(Button(race.transform, "Buy", false), create.BuyCharacter);
+        Button(race.transform, "Next", race.Next);
+        Button(race.transform, "Previous", race.Previous);
         Set(create, "race", race);
+        Button(c, "Create", create.Create);
+        Button(c, "Back", () => hud.menu.MainMenu());
         create.gemText = Tmp(c, "Gems");
         create.gemTextTransform = create.gemText.transform;
         create.hp = Tmp(c, "Hp");
@@ -214,6 +278,11 @@ public static partial class Scene
             slots[s].slotIndex = s;
         }
         Set(inventory, "equipmentSlot", slots);
+        Button(i, "SplitOne", inventory.SplitStackOne);
+        Button(i, "SplitTen", inventory.SplitStackTen);
+        Button(i, "SplitHundred", inventory.SplitStackHundred);
+        Button(i, "SplitThousand", inventory.SplitStackThousand);
+        Button(i, "Drop", () => inventory.DropSlotItem());
         UI_InventorySlot trash = Add<UI_InventorySlot>(i, "Trash");
         SlotParts(trash);
         trash.slotIndex = -99;
@@ -244,12 +313,15 @@ public static partial class Scene
         Set(crafting, "mainContainer", panel);
         Set(crafting, "actualList", UI(panel.transform, "List").transform);
         Set(crafting, "itemInfo", ItemInfo(panel.transform, "Info", true));
+        // Its tabs and buttons call it by their place in it (Controls), in the workbench's copies too.
         string[] tabs = { "Weapons", "Armors", "Helmets", "Shields", "Others" };
         crafting.boxButtons = new Image[tabs.Length];
         for (int i = 0; i < tabs.Length; i++)
         {
             crafting.boxButtons[i] = Img(panel.transform, tabs[i]);
         }
+        Button(panel.transform, "Craft");
+        Button(panel.transform, "Close");
         return crafting;
     }
 
@@ -294,12 +366,14 @@ public static partial class Scene
         combine.slot2 = made[1];
         combine.slotS = made[2];
         combine.scrollSlot = made[4];
-        combine.combineButton = UI(p, "CombineButton", typeof(Image), typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>();
+        combine.combineButton = Button(p, "Combine", combine.Combine).GetComponent<UnityEngine.UI.Button>();
+        Button(p, "Close", combine.Hide);
         combine.combineBuffer = Panel(combine.transform, "Buffer", false);
         GameObject list = Panel(combine.transform, "RecipeList", true);
         combine.combineListContainer = list;
         combine.combineListTitle = Tmp(list.transform, "Title");
         combine.combineActualList = UI(list.transform, "List").transform;
+        Button(list.transform, "Close", combine.HideRecipeList);
     }
 
     static void Chat(Transform g)
@@ -312,13 +386,19 @@ public static partial class Scene
         chat.messagePrefab = chatMessagePrefab;
         chat.input = Add<InputField>(panel.transform, "Input");
         Set(chat, "placeholderText", Label(chat.input.transform, "Placeholder", "Chat.."));
-        chat.emoteButton = Button(panel.transform, "EmoteButton");
+        chat.emoteButton = Button(panel.transform, "EmoteButton", chat.ToggleEmote);
+        Button(panel.transform, "Send", chat.ChatMessage);
+        Button(panel.transform, "Close", () => chat.Show(false));
+        Button(g, "ChatButton", () => chat.Show(true));
         chat.emoteContainer = UI(panel.transform, "Emotes");
         chat.emotes = new Sprite[4];
         for (int i = 0; i < chat.emotes.Length; i++)
         {
+            int emote = i;
             chat.emotes[i] = Catalogue.Blank("Emote" + i);
-            Img(chat.emoteContainer.transform, "Emote" + i).sprite = chat.emotes[i];
+            Image image = Img(chat.emoteContainer.transform, "Emote" + i);
+            image.sprite = chat.emotes[i];
+            Controls.Click(image.gameObject, () => chat.SendEmote(emote));
         }
     }
 
@@ -338,5 +418,7 @@ public static partial class Scene
         info.str = Tmp(p, "Str");
         info.intl = Tmp(p, "Int");
         info.dex = Tmp(p, "Dex");
+        Button(p, "Close", info.Hide);
+        Button(g, "Info", info.Show);
     }
 }

@@ -70,7 +70,6 @@ public static partial class Scene
         Set(player, "legSprites", new[] { Part(body, "LegBack"), Part(body, "LegFront") });
         Set(player, "armSprites", new[] { Part(body, "ArmBack"), Part(body, "ArmFront") });
 
-        // The swing of the Attack animation (an animation event) is "Player(Clone)/Weapon Swing" here.
         GameObject weapon = Obj(go.transform, "Weapon", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(PhotonView), typeof(WeaponTrigger));
         BoxCollider2D reach = weapon.GetComponent<BoxCollider2D>();
         reach.isTrigger = true;
@@ -80,6 +79,11 @@ public static partial class Scene
         Set(trigger, "collider", reach);
         Set(trigger, "sprite", weapon.GetComponent<SpriteRenderer>());
         Set(player, "weaponTrigger", trigger);
+        // The attack clip's animation event calls Swing on the animated body, whose trigger hands it on to the weapon.
+        body.GetComponent<Animator>().AddClipEvent("Attack", "Swing");
+        WeaponTrigger relay = body.gameObject.AddComponent<WeaponTrigger>();
+        relay.trigger = trigger;
+        Set(relay, "collider", reach);
 
         Set(player, "nameTag", Obj(go.transform, "NameTag", typeof(TextMesh)).GetComponent<TextMesh>());
         Set(player, "ressurectObject", Obj(go.transform, "Resurrect", typeof(SpriteRenderer)));
@@ -117,7 +121,7 @@ public static partial class Scene
         TrapPrefab(p, Catalogue.SpikeTrap, typeof(Trap));
         TrapPrefab(p, Catalogue.HealTrap, typeof(LifeTimeTrap));
         HousingMissle turret = (HousingMissle)TrapPrefab(p, Catalogue.MissileTurret, typeof(HousingMissle));
-        turret.GetComponent<BoxCollider2D>().size = new Vector2(16f, 3f);
+        turret.GetComponent<BoxCollider2D>().size = new Vector2(24f, 3f);
         turret.ammoText = Obj(turret.transform, "Ammo", typeof(TextMesh)).GetComponent<TextMesh>();
         turret.offsets = new GameObject[3];
         for (int i = 0; i < turret.offsets.Length; i++)

@@ -5,10 +5,10 @@ using UnityEngine.UI;
 
 public static partial class Scene
 {
-    // Bodies are not simulated, so the player stays where he arrives. At the town entry a held weapon reaches the
-    // forest portal (right) and the bare hand, before any weapon was held, the own trade stand (left); at the
-    // forest entry a swing reaches the elder and the tree and rock. The arena portal and each zone's exit touch the
-    // player (usable) and are hit directly ("World/Town/ArenaPortal TakeHit 1").
+    // Each zone stands on its ground; the player walks (3 units a second) from its entry to what he swings at. In town
+    // the own trade stand is 2 to the left, the forest portal 4 and the arena portal 7 to the right; in each zone the
+    // exit is 4 to the left of the entry. The forest's elder, tree and rock are 2.5, 4.5 and 6.5 to the right, and past
+    // the end of its ground, left of the exit, a pit.
     static GameObject World()
     {
         GameObject root = Root("World");
@@ -19,9 +19,10 @@ public static partial class Scene
         town.entry = Obj(t, "Entry").transform;
         map.townEntry = town.entry;
         town.otherEntry = Obj(t, "ChestSpot").transform;
-        town.otherEntry.localPosition = new Vector3(4f, 0f, 0f);
-        Portal(t, "ForestPortal", new Vector2(1.2f, 0f), Catalogue.Forest, false);
-        Portal(t, "ArenaPortal", new Vector2(-1.2f, 0f), Catalogue.Arena, false);
+        town.otherEntry.localPosition = new Vector3(2f, 0f, 0f);
+        Ground(t, -12f, 16f);
+        Portal(t, "ForestPortal", new Vector2(4f, 0f), Catalogue.Forest, false);
+        Portal(t, "ArenaPortal", new Vector2(7f, 0f), Catalogue.Arena, false);
         Teleporter host = Portal(t, "HostPortal", new Vector2(-8f, 0f), null, false);
         host.GetComponent<Collider2D>().enabled = false;
         town.hostPortal = host.gameObject.AddComponent<HostPortal>();
@@ -29,7 +30,7 @@ public static partial class Scene
 
         trade = Obj(t, "Trade", typeof(TradeController)).GetComponent<TradeController>();
         string[] stands = { "Mine", "Stand1", "Stand2" };
-        float[] xs = { -0.3f, -4f, -6f };
+        float[] xs = { -2f, -4f, -6f };
         trade.nodes = new TradeNode[stands.Length];
         for (int i = 0; i < stands.Length; i++)
         {
@@ -45,19 +46,19 @@ public static partial class Scene
 
         Zone forest = ZoneObject(root.transform, "Forest", typeof(Zone), Catalogue.Forest, 100f);
         forest.nodeAssets = new[] { Catalogue.Tree, Catalogue.Rock };
-        forest.nodePoints = new[] { Point(forest.transform, "Node0", 1f), Point(forest.transform, "Node1", 1f) };
-        forest.enemyPoints = new[] { Point(forest.transform, "Enemy0", 6f), Point(forest.transform, "Enemy1", 8f) };
+        forest.nodePoints = new[] { Point(forest.transform, "Node0", 4.5f), Point(forest.transform, "Node1", 6.5f) };
+        forest.enemyPoints = new[] { Point(forest.transform, "Enemy0", 9f), Point(forest.transform, "Enemy1", 11f) };
         forest.enemyCount = 2;
         forest.enemyLists = new[] { Catalogue.ForestEnemies };
-        GameObject elder = Thing(forest.transform, "Elder", new Vector2(0.9f, 0f), Definitions.kNPCLayer, new Vector2(0.4f, 1f), false, typeof(Npc));
+        GameObject elder = Thing(forest.transform, "Elder", new Vector2(2.5f, 0f), Definitions.kNPCLayer, new Vector2(0.4f, 1f), false, typeof(Npc));
         Npc npc = elder.GetComponent<Npc>();
         npc.npcName = "Elder";
         npc.dialogAnim = "Talk";
         npc.dialogs = new[] { "The forest is quiet today." };
         npc.errorDialog = new[] { "You carry too much." };
         npc.quest = Catalogue.FirstQuest;
-        // A pit behind the exit: a player who falls in dies (InstaFuc).
-        Thing(forest.transform, "Pit", new Vector2(-10f, 0f), 0, Vector2.one, true, typeof(InstaFuc));
+        // A pit behind the exit, below the ground's end: a player who falls in dies (InstaFuc).
+        Thing(forest.transform, "Pit", new Vector2(-9f, -3f), 0, new Vector2(6f, 1f), true, typeof(InstaFuc));
 
         ArenaMapController arena = (ArenaMapController)ZoneObject(root.transform, "Arena", typeof(ArenaMapController), Catalogue.Arena, 200f);
         BoxCollider2D gate = arena.gameObject.AddComponent<BoxCollider2D>();
@@ -77,9 +78,16 @@ public static partial class Scene
         Zone zone = (Zone)go.GetComponent(script);
         zone.zoneAsset = asset;
         zone.entry = Point(go.transform, "Entry", 0f);
-        Teleporter exit = Portal(go.transform, "Exit", new Vector2(-1.2f, 0f), asset, true);
+        Ground(go.transform, -6f, 14f);
+        Teleporter exit = Portal(go.transform, "Exit", new Vector2(-4f, 0f), asset, true);
         exit.fromZone = asset.zoneId;
         return zone;
+    }
+
+    // Solid ground from one x to another, its top under the feet of a player standing at y 0.
+    static void Ground(Transform parent, float from, float to)
+    {
+        Thing(parent, "Ground", new Vector2((from + to) / 2f, -1f), 0, new Vector2(to - from, 1f), false);
     }
 
     static Transform Point(Transform parent, string name, float x)

@@ -19,16 +19,16 @@ public class CraftingTests : ItemSceneTest
     public void CraftUsesTheMaterialsAndAddsTheProduct()
     {
         StartSinglePlayer();
-        Input("HUD/InGame/Crafting Show");
-        Input("HUD/InGame/Crafting ShowOthers");
+        Input("HUD/InGame/CraftingButton Click");
+        Input("HUD/InGame/Crafting/Panel/Others Click");
         Input("HUD/InGame/Crafting/Panel/List/CraftSlot(Clone) Click");
-        Input("HUD/InGame/Crafting Craft");
+        Input("HUD/InGame/Crafting/Panel/Craft Click");
         Assert.Equal(Definitions.kMissingMaterialsText, Message);
         Assert.Equal(-1, Id(4));
 
         Bag.AddToInventory(Catalogue.Wood, 3);
         Bag.AddToInventory(Catalogue.Stone, 1);
-        Input("HUD/InGame/Crafting Craft");
+        Input("HUD/InGame/Crafting/Panel/Craft Click");
         Assert.Equal(1, Qty(4));
         Assert.False(Bag.HaveItems(Catalogue.Stone.id, 1));
         Assert.Equal(Catalogue.Axe.id, Id(5));
@@ -39,16 +39,16 @@ public class CraftingTests : ItemSceneTest
     {
         StartSinglePlayer();
         CraftingManager crafting = Game.hud.crafting;
-        Input("HUD/InGame/Crafting Show");
-        Input("HUD/InGame/Crafting ShowWeapons");
+        Input("HUD/InGame/CraftingButton Click");
+        Input("HUD/InGame/Crafting/Panel/Weapons Click");
         Assert.Equal(new[] { false, false }, RecipesShown(crafting));
-        Input("HUD/InGame/Crafting ShowOthers");
+        Input("HUD/InGame/Crafting/Panel/Others Click");
         Assert.Equal(new[] { true, true }, RecipesShown(crafting));
 
         Bag.AddToInventory(Catalogue.Wood, 2);
         AddUntilFull(Catalogue.Stone);
         Input("HUD/InGame/Crafting/Panel/List/CraftSlot(Clone) Click");
-        Input("HUD/InGame/Crafting Craft");
+        Input("HUD/InGame/Crafting/Panel/Craft Click");
         Assert.Equal(Definitions.kInventoryFullText, Message);
         Assert.True(Bag.HaveItems(Catalogue.Wood.id, 2));
         Assert.False(Bag.HaveItems(Catalogue.Axe.id, 2));
@@ -66,7 +66,6 @@ public class CraftingTests : ItemSceneTest
         Input("HUD/InGame/Inventory/Hotkeys/Slot_1 Down");
         Host.Run(0.5f);
         Input("HUD/InGame/Attack Down");
-        Input("Player(Clone)/Weapon Swing");
         Input("HUD/InGame/Attack Up");
         const string bench = "HUD/InGame/WorkbenchCrafting(Clone)";
         Assert.True(Shown(bench + "/Panel"));
@@ -74,11 +73,11 @@ public class CraftingTests : ItemSceneTest
 
         Bag.AddToInventory(Catalogue.Wood, 1);
         Bag.AddToInventory(Catalogue.Stone, 3);
-        Input(bench + " ShowOthers");
+        Input(bench + "/Panel/Others Click");
         Assert.False(Shown(bench + "/Panel/List/CraftSlot(Clone)"));
-        Input(bench + " ShowWeapons");
+        Input(bench + "/Panel/Weapons Click");
         Input(bench + "/Panel/List/CraftSlot(Clone) Click");
-        Input(bench + " Craft");
+        Input(bench + "/Panel/Craft Click");
         Assert.Equal(Catalogue.Sword.id, Id(4));
         Assert.False(Bag.HaveItems(Catalogue.Stone.id, 1));
     }
@@ -89,7 +88,7 @@ public class CraftingTests : ItemSceneTest
         Bag.AddToInventory(Catalogue.ComboBook, 1);
         Bag.AddToInventory(Catalogue.Stone, 2);
         UseHotkey(4);
-        Input(RecipeBook + "/List/CombineRow(Clone) Choose");
+        Input(RecipeBook + "/List/CombineRow(Clone) Click");
     }
 
     [Fact]
@@ -105,13 +104,13 @@ public class CraftingTests : ItemSceneTest
 
         Bag.AddToInventory(Catalogue.Stone, 2);
         UseHotkey(4);
-        Input(RecipeBook + "/List/CombineRow(Clone) Choose");
+        Input(RecipeBook + "/List/CombineRow(Clone) Click");
         Assert.Equal("GreatSword", Game.hud.combine.title.text);
         Assert.Equal("Success chance: 40% (+50%)", Game.hud.combine.success.text);
 
         // Rolls 73: under 40 + 50 for the book.
         Random.InitState(0);
-        Input("HUD/InGame/Combine Combine");
+        Input("HUD/InGame/Combine/Panel/Combine Click");
         Host.Run(1f);
         Assert.True(Bag.HaveItems(Catalogue.GreatSword.id, 1));
         Assert.False(Bag.HaveItems(Catalogue.Sword.id, 1));
@@ -125,7 +124,7 @@ public class CraftingTests : ItemSceneTest
         ChooseFromTheBook();
         // Rolls 91: over 40 + 50.
         Random.InitState(8);
-        Input("HUD/InGame/Combine Combine");
+        Input("HUD/InGame/Combine/Panel/Combine Click");
         Host.Run(1f);
         Assert.Equal(Definitions.kCombineFailed, Message);
         Assert.True(Bag.HaveItems(Catalogue.FailItem.id, 1));
@@ -135,12 +134,12 @@ public class CraftingTests : ItemSceneTest
         Bag.AddToInventory(Catalogue.Sword, 1);
         Bag.AddToInventory(Catalogue.CombineScroll, 1);
         UseHotkey(4);
-        Input(RecipeBook + "/List/CombineRow(Clone) Choose");
+        Input(RecipeBook + "/List/CombineRow(Clone) Click");
         int scroll = Bag.SlotIndexWithItemQuantity(Catalogue.CombineScroll.id, 1);
         Drag(Slot(scroll), "HUD/InGame/Combine/Panel/Scroll");
         Assert.Equal("Success chance: 40% (+85%)", Game.hud.combine.success.text);
         Random.InitState(8);
-        Input("HUD/InGame/Combine Combine");
+        Input("HUD/InGame/Combine/Panel/Combine Click");
         Host.Run(1f);
         Assert.True(Bag.HaveItems(Catalogue.GreatSword.id, 1));
         Assert.False(Bag.HaveItems(Catalogue.CombineScroll.id, 1));
@@ -153,18 +152,18 @@ public class CraftingTests : ItemSceneTest
         StartSinglePlayer();
         Bag.AddToInventory(Catalogue.Stone, 1);
         Bag.AddToInventory(Catalogue.Wood, 1);
-        Input("HUD/InGame/Combine Show");
+        Input("HUD/InGame/CombineButton Click");
         Drag(Slot(0), "HUD/InGame/Combine/Panel/Slot1");
         Drag(Slot(4), "HUD/InGame/Combine/Panel/Slot2");
         Assert.Equal("GreatSword", Game.hud.combine.title.text);
-        Input("HUD/InGame/Combine Combine");
+        Input("HUD/InGame/Combine/Panel/Combine Click");
         Assert.Equal("Missing ComboBook", Message);
         Assert.True(Bag.HaveItems(Catalogue.Sword.id, 1));
 
         Drag(Slot(5), "HUD/InGame/Combine/Panel/Slot1");
         Assert.Equal(Definitions.kCombineUnknown, Game.hud.combine.title.text);
         Assert.Equal("???", Game.hud.combine.success.text);
-        Input("HUD/InGame/Combine Combine");
+        Input("HUD/InGame/Combine/Panel/Combine Click");
         Host.Run(1f);
         Assert.True(Bag.HaveItems(Catalogue.FailItem.id, 1));
         Assert.False(Bag.HaveItems(Catalogue.Stone.id, 1));

@@ -141,28 +141,28 @@ public class InventoryTests : ItemSceneTest
     public void SplitButtonsTakeOneTenHundredOrThousandIntoAnEmptySlot()
     {
         StartSinglePlayer();
-        Input("HUD/Inventory SplitStackOne");
+        Input("HUD/InGame/Inventory/SplitOne Click");
         Assert.Equal(Definitions.kSelectToSplit, Message);
 
         Bag.AddToInventory(Catalogue.Coin, 1500, true);
         Select(4);
-        Input("HUD/Inventory SplitStackThousand");
-        Input("HUD/Inventory SplitStackHundred");
-        Input("HUD/Inventory SplitStackTen");
-        Input("HUD/Inventory SplitStackOne");
+        Input("HUD/InGame/Inventory/SplitThousand Click");
+        Input("HUD/InGame/Inventory/SplitHundred Click");
+        Input("HUD/InGame/Inventory/SplitTen Click");
+        Input("HUD/InGame/Inventory/SplitOne Click");
         Assert.Equal(new[] { 389, 1000, 100, 10, 1 }, new[] { Qty(4), Qty(5), Qty(6), Qty(7), Qty(8) });
         Assert.Equal(Catalogue.Coin.id, Id(8));
 
         // The source keeps at least one.
         Select(7);
-        Input("HUD/Inventory SplitStackTen");
+        Input("HUD/InGame/Inventory/SplitTen Click");
         Select(8);
-        Input("HUD/Inventory SplitStackOne");
+        Input("HUD/InGame/Inventory/SplitOne Click");
         Assert.Equal(new[] { 10, 1, 0 }, new[] { Qty(7), Qty(8), Qty(9) });
 
         AddUntilFull(Catalogue.Stone);
         Select(4);
-        Input("HUD/Inventory SplitStackOne");
+        Input("HUD/InGame/Inventory/SplitOne Click");
         Assert.Equal(Definitions.kInventoryFullText, Message);
         Assert.Equal(389, Qty(4));
     }
@@ -234,10 +234,10 @@ public class InventoryTests : ItemSceneTest
     {
         StartSinglePlayer();
         Bag.AddToInventory(Catalogue.Wood, 12);
-        Input("HUD/InGame/SellScreen Show");
+        Input("HUD/InGame/SellButton Click");
         Input(Slot(4) + " Down");
         Assert.Equal("12", Game.hud.sellScreen.priceText.text);
-        Input("HUD/InGame/SellScreen Enter");
+        Input("HUD/InGame/SellScreen/Panel/SellBox Enter");
         Input(Slot(4) + " Up");
         Assert.False(Bag.HaveItems(Catalogue.Wood.id, 1));
         Assert.Equal(Catalogue.Coin.id, Id(5));
@@ -246,7 +246,7 @@ public class InventoryTests : ItemSceneTest
         Assert.Contains(ES2.LoadList<InventoryItem>(Bag.SavePath), i => i.assetId == Catalogue.Coin.id && i.quantity == 12);
 
         Bag.AddToInventory(Catalogue.Bolt, 5);
-        Drag(Slot(4), "HUD/InGame/SellScreen");
+        Drag(Slot(4), "HUD/InGame/SellScreen/Panel/SellBox");
         Assert.Equal(Definitions.kCantSellText, Message);
         Assert.Equal(5, Qty(4));
 
@@ -260,7 +260,7 @@ public class InventoryTests : ItemSceneTest
         StartSinglePlayer();
         Assert.True(GameController.UFO);
         Select(3);
-        Input("HUD/Inventory DropSlotItem");
+        Input("HUD/InGame/Inventory/Drop Click");
         Assert.Equal(Definitions.kCantDropText, Message);
         Assert.Equal(Catalogue.Apple.id, Id(3));
         Assert.Empty(Object.FindObjectsOfType<ItemDrop>());
@@ -274,18 +274,18 @@ public class InventoryTests : ItemSceneTest
         Bag.AddToInventory(Catalogue.Stone, 50);
         Bag.AddToInventory(Catalogue.Armour, 1);
         Drag(Slot(6), "HUD/InGame/Inventory/Equipment/Body");
-        Input("GameController Save");
+        Input("HUD/InGame/Save Click");
 
         Launch();
         CreateCharacter(1, "Bob");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Host.Run(1f);
         Assert.Equal(-1, Id(4));
         Assert.Equal("100/100", Game.hud.hp.text.text);
 
         Launch();
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Host.Run(1f);
         Assert.Equal(Catalogue.Wood.id, Id(4));
         Assert.Equal(7, Qty(4));

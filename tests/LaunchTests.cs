@@ -36,14 +36,14 @@ public class LaunchTests : SceneTest
         Assert.False(Game.NeedSync);
         StartSinglePlayer();
         Game.hud.inventory.AddToInventory(Catalogue.Wood, 4);
-        Input("GameController Quit");
+        Input("HUD/InGame/Quit Click");
         Assert.True(Host.QuitRequested);
         Assert.True(Game.NeedSync);
 
         Launch();
         Assert.True(Game.NeedSync);
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Assert.True(Game.hud.inventory.HaveItems(Catalogue.Wood.id, 4));
     }
 
@@ -51,18 +51,18 @@ public class LaunchTests : SceneTest
     public void ZoneSaveIsKeptPerSlot()
     {
         CreateCharacter(0, "Alice");
-        Input("HUD/Menu MainMenu");
+        Input("HUD/Menu/Ready/Back Click");
         CreateCharacter(1, "Bob");
         Game.SaveZone(Catalogue.Arena.zoneId);
         Assert.Equal(Catalogue.Arena.zoneId, Game.CheckSavedZone());
 
-        Input("HUD/Menu MainMenu");
-        Input("HUD/Menu/Main/Slot0 Select");
+        Input("HUD/Menu/Ready/Back Click");
+        Input("HUD/Menu/Main/Slot0 Click");
         Assert.Equal(-1, Game.CheckSavedZone());
         Game.DeleteZoneSave();
 
-        Input("HUD/Menu MainMenu");
-        Input("HUD/Menu/Main/Slot1 Select");
+        Input("HUD/Menu/Ready/Back Click");
+        Input("HUD/Menu/Main/Slot1 Click");
         Assert.Equal(Catalogue.Arena.zoneId, Game.CheckSavedZone());
         Game.DeleteZoneSave();
         Assert.Equal(-1, Game.CheckSavedZone());
@@ -76,7 +76,7 @@ public class LaunchTests : SceneTest
         Console.SetOut(output);
         try
         {
-            Input("GameController Rate");
+            Input("HUD/Menu/Main/Rate Click");
         }
         finally
         {

@@ -25,12 +25,12 @@ public class MenuTests : SceneTest
     [Fact]
     public void SlotsOpenCreateShowSelectAndDeleteTheirCharacter()
     {
-        Input("HUD/Menu/Main/Slot1 Select");
+        Input("HUD/Menu/Main/Slot1 Click");
         Assert.True(Shown("HUD/CharacterCreate"));
         Assert.Equal(1, Game.playerSlot);
         Input("type HUD/CharacterCreate/Nickname Bob");
-        Input("HUD/CharacterCreate Create");
-        Input("HUD/Menu MainMenu");
+        Input("HUD/CharacterCreate/Create Click");
+        Input("HUD/Menu/Ready/Back Click");
         CreateCharacter(2, "Cleo");
         string equipSave = Definitions.m_CharacterSavePath + "&tag=equipSlot_0_pSlot1";
         // The traps slot 1 left in the world (the map's save).
@@ -44,19 +44,19 @@ public class MenuTests : SceneTest
         Assert.Equal(string.Empty, Text("HUD/Menu/Main/Slot0/Nickname"));
         Assert.False(Shown("HUD/Menu/Main/Slot0/Delete"));
 
-        Input("HUD/Menu/Main/Slot1 Select");
+        Input("HUD/Menu/Main/Slot1 Click");
         Assert.Equal("Bob", Game.hero.nickname);
         Assert.Equal(1, Game.playerSlot);
         Assert.True(Shown("HUD/Menu/Ready"));
 
-        Input("HUD/Menu MainMenu");
-        Input("HUD/Menu/Main/Slot1 Delete");
-        Input("HUD/YesNo No");
+        Input("HUD/Menu/Ready/Back Click");
+        Input("HUD/Menu/Main/Slot1/Delete Click");
+        Input("HUD/YesNo/Panel/No Click");
         Assert.True(ES2.Exists(SlotPath + 1));
-        Input("HUD/Menu/Main/Slot1 Delete");
+        Input("HUD/Menu/Main/Slot1/Delete Click");
         Assert.Equal(Definitions.kDeleteSlotText, Game.hud.yesNoPrompt.text.text);
         Assert.True(ES2.Exists(equipSave));
-        Input("HUD/YesNo Yes");
+        Input("HUD/YesNo/Panel/Yes Click");
         Assert.False(ES2.Exists(SlotPath + 1));
         Assert.False(ES2.Exists(equipSave));
         Assert.False(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=inventory_pSlot1"));
@@ -71,10 +71,10 @@ public class MenuTests : SceneTest
     [Fact]
     public void CreateSavesTheHeroInItsSlotWithTheRaceItems()
     {
-        Input("HUD/Menu/Main/Slot0 Select");
+        Input("HUD/Menu/Main/Slot0 Click");
         Game.hud.inventory.AddToInventory(Catalogue.Wood, 5);
         Input("type HUD/CharacterCreate/Nickname Alice");
-        Input("HUD/CharacterCreate Create");
+        Input("HUD/CharacterCreate/Create Click");
 
         Character saved = ES2.Load<Character>(SlotPath + 0);
         Assert.Equal("Alice", saved.nickname);
@@ -93,43 +93,43 @@ public class MenuTests : SceneTest
     [Fact]
     public void EmptyNicknameTakesTheGeneratedName()
     {
-        Input("HUD/Menu/Main/Slot0 Select");
+        Input("HUD/Menu/Main/Slot0 Click");
         string generated = Program.Find("HUD/CharacterCreate/Nickname").GetComponent<UnityEngine.UI.InputField>().text;
         Assert.StartsWith("Player_", generated);
         Input("type HUD/CharacterCreate/Nickname ");
-        Input("HUD/CharacterCreate Create");
+        Input("HUD/CharacterCreate/Create Click");
         Assert.Equal(generated, ES2.Load<Character>(SlotPath + 0).nickname);
     }
 
     [Fact]
     public void LockedRaceIsRefusedUntilBoughtWithEnoughGems()
     {
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("HUD/CharacterCreate/Race Next");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/CharacterCreate/Race/Next Click");
         Assert.Equal("Elf", Text("HUD/CharacterCreate/Race/Name"));
-        Input("HUD/CharacterCreate Create");
+        Input("HUD/CharacterCreate/Create Click");
         Assert.Equal(Definitions.kCharacterLocked, Message);
         Assert.False(ES2.Exists(SlotPath + 0));
 
         Game.goods.AddGem(Catalogue.Elf.gemValue - 1);
-        Input("HUD/CharacterCreate BuyCharacter");
+        Input("HUD/CharacterCreate/Race/Buy Click");
         Assert.Equal(Definitions.kNotEnoughtGems, Message);
         Assert.Equal(Catalogue.Elf.gemValue - 1, Game.goods.Gems);
         Assert.True(Shown("HUD/CharacterCreate/Race/Buy"));
 
         Game.goods.AddGem(1);
-        Input("HUD/CharacterCreate BuyCharacter");
+        Input("HUD/CharacterCreate/Race/Buy Click");
         Assert.Equal(0, Game.goods.Gems);
         Assert.Equal("0", Program.Find("HUD/CharacterCreate/Gems").GetComponent<TMPro.TextMeshProUGUI>().text);
         Assert.False(Shown("HUD/CharacterCreate/Race/Buy"));
-        Input("HUD/CharacterCreate Create");
+        Input("HUD/CharacterCreate/Create Click");
         Assert.Equal(1, ES2.Load<Character>(SlotPath + 0).race);
         Assert.True(Game.hud.inventory.HaveItems(Catalogue.Staff.id, 1));
 
         // The unlock is kept in the save.
         Launch();
-        Input("HUD/Menu/Main/Slot1 Select");
-        Input("HUD/CharacterCreate/Race Next");
+        Input("HUD/Menu/Main/Slot1 Click");
+        Input("HUD/CharacterCreate/Race/Next Click");
         Assert.False(Shown("HUD/CharacterCreate/Race/Buy"));
     }
 
@@ -138,8 +138,8 @@ public class MenuTests : SceneTest
     {
         CreateCharacter(0, "Alice");
         Launch();
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Host.Run(1f);
 
         Assert.True(Game.Playing);
@@ -158,49 +158,61 @@ public class MenuTests : SceneTest
     {
         CreateCharacter(0, "Alice");
         Game.SaveZone(Catalogue.Forest.zoneId);
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Host.Run(1f);
         Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
         Assert.Equal(Game.map.Zone(Catalogue.Forest.zoneId).entry.position.x, Game.player.transform.position.x);
     }
 
     [Fact]
-    public void FriendsAreAddedRemovedClearedAndKept()
+    public void FriendsAreAddedListedRemovedClearedAndKept()
     {
-        StartSinglePlayer();
-        GameObject panel = Program.Find("HUD/InGame/AddFriend");
-        // In Unity a button opens the panel.
-        panel.SetActive(true);
-        Input("type HUD/InGame/AddFriend/Input 77_1");
-        Input("HUD/InGame/AddFriend AddFriend");
+        CreateCharacter(0, "Alice");
+        const string add = "HUD/Menu/Ready/AddFriend";
+        Input("HUD/Menu/Ready/AddFriendButton Click");
+        Input("type " + add + "/Input 77_1");
+        Input(add + "/Add Click");
         Assert.True(Game.friends.IsFriend("77_1"));
-        Assert.False(panel.activeSelf);
+        Assert.False(Shown(add));
 
-        // An empty name is ignored, by the panel (which stays open) and by the list.
-        panel.SetActive(true);
-        Input("HUD/InGame/AddFriend AddFriend");
-        Assert.True(panel.activeSelf);
-        Game.friends.AddFriend(string.Empty, "Nobody");
+        // An empty name is ignored, and the panel stays open.
+        Input("HUD/Menu/Ready/AddFriendButton Click");
+        Input(add + "/Add Click");
+        Assert.True(Shown(add));
         // A duplicate keeps the nickname the friend's join gave it.
         Game.friends.UpdateFriend("77_1", "Bob");
-        Input("type HUD/InGame/AddFriend/Input 77_1");
-        Input("HUD/InGame/AddFriend AddFriend");
-        panel.SetActive(true);
-        Input("type HUD/InGame/AddFriend/Input 88_2");
-        Input("HUD/InGame/AddFriend AddFriend");
+        Input("type " + add + "/Input 77_1");
+        Input(add + "/Add Click");
+        Input("HUD/Menu/Ready/AddFriendButton Click");
+        Input("type " + add + "/Input 88_2");
+        Input(add + "/Add Click");
         Assert.Equal(new[] { "77_1", "88_2" }, Game.friends.Friends());
-        Assert.Equal("Bob", Game.friends.Nickname("77_1"));
 
-        Launch();
-        Assert.Equal(new[] { "77_1", "88_2" }, Game.friends.Friends());
-        Assert.Equal("Bob", Game.friends.Nickname("77_1"));
-        Game.friends.RemoveFriend("88_2");
+        // Online, the friends screen lists them by nickname; a row's Remove drops that friend.
+        Input("HUD/Menu/Ready/Multiplayer Click");
+        Host.Run(0.5f);
+        Input("HUD/Menu/Ready/Friends Click");
+        Assert.Equal("Bob", Text("HUD/Menu/Ready/FriendsList/Entry(Clone)/Text"));
+        Input("HUD/Menu/Ready/FriendsList/Entry(Clone)#1 Remove");
         Assert.Equal(new[] { "77_1" }, Game.friends.Friends());
 
-        Input("GameController/Friends Clear");
-        Input("HUD/YesNo Yes");
+        Launch();
+        Assert.Equal(new[] { "77_1" }, Game.friends.Friends());
+        Assert.Equal("Bob", Game.friends.Nickname("77_1"));
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/ClearFriends Click");
+        Input("HUD/YesNo/Panel/Yes Click");
         Assert.False(Game.friends.HasFriends());
         Launch();
         Assert.False(Game.friends.HasFriends());
+    }
+
+    [Fact]
+    public void ALineReachesOnlyTheScenesShownControls()
+    {
+        Assert.Equal("no control at GameController/Goods", Program.Execute("GameController/Goods AddGem"));
+        Assert.Equal("HUD/InGame/Jump is not shown", Program.Execute("HUD/InGame/Jump Click"));
+        Assert.Equal("HUD/Menu/Main/Slot0 has no Select (it has Click)", Program.Execute("HUD/Menu/Main/Slot0 Select"));
+        Assert.Equal(0, Game.goods.Gems);
     }
 }

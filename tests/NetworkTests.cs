@@ -10,15 +10,23 @@ public class NetworkTests : SceneTest
     // The hero in a started room of its own.
     static void PlayOnline()
     {
-        Input("GameController/Network Multiplayer");
-        Input("GameController/Network FindGame");
-        Input("GameController/Network StartingGame");
+        Input("HUD/Menu/Ready/Multiplayer Click");
+        Input("HUD/Menu/Ready/FindGame Click");
+        Input("HUD/Menu/Room/Start Click");
+    }
+
+    // Dead alone in his room, the game is over; the game-over screen's way on leaves for the menu, offline.
+    static void DieAndContinue()
+    {
+        Game.player.TakeDamage(999);
+        Host.Run(2f);
+        Input("HUD/Gameover/Panel/Continue Click");
     }
 
     // Multiplayer, with the custom auth service answering this data.
     static void Login(params object[] pairs)
     {
-        Assert.Null(Program.Execute("GameController/Network Multiplayer"));
+        Assert.Null(Program.Execute("HUD/Menu/Ready/Multiplayer Click"));
         Respond(pairs);
     }
 
@@ -43,7 +51,7 @@ public class NetworkTests : SceneTest
     public void MultiplayerConnectsCreatesARoomStartsAndDisconnects()
     {
         CreateCharacter(0, "Alice");
-        Assert.Null(Program.Execute("GameController/Network Multiplayer"));
+        Assert.Null(Program.Execute("HUD/Menu/Ready/Multiplayer Click"));
         Assert.True(Game.hud.loading.activeSelf);
         string parameters = PhotonNetwork.AuthValues.AuthGetParameters;
         Assert.Contains("u=" + Game.uid + "&", parameters);
@@ -58,23 +66,23 @@ public class NetworkTests : SceneTest
         // The auth response counts the session.
         Assert.Equal(2, ES2.Load<int>(SessionTag));
 
-        Input("GameController/Network FindGame");
+        Input("HUD/Menu/Ready/FindGame Click");
         Assert.True(PhotonNetwork.isMasterClient);
         Assert.False((bool)PhotonNetwork.room.customProperties["started"]);
         Assert.True(Game.hud.menu.roomScreen.activeInHierarchy);
         Assert.Equal("Alice", Game.hud.menu.roomList.GetComponentInChildren<UnityEngine.UI.Text>().text);
 
-        Input("GameController/Network StartingGame");
+        Input("HUD/Menu/Room/Start Click");
         Assert.True((bool)PhotonNetwork.room.customProperties["started"]);
         Assert.True(Game.Playing);
         Assert.True(Game.player.GetComponent<PhotonView>().isMine);
         Assert.True(Game.hud.chat.mainContainer.activeSelf);
 
-        Input("GameController/Network Disconnect");
+        DieAndContinue();
         Assert.True(PhotonNetwork.offlineMode);
         Assert.Null(PhotonNetwork.room);
         Assert.True(Game.player == null);
-        Assert.True(Game.hud.menu.readyScreen.activeInHierarchy);
+        Assert.True(Game.hud.menu.mainScreen.activeInHierarchy);
     }
 
     [Fact]
@@ -83,14 +91,15 @@ public class NetworkTests : SceneTest
         CreateCharacter(0, "Alice");
         PlayOnline();
         Input("type HUD/InGame/Chat/Panel/Input hello");
-        Input("HUD/InGame/Chat ChatMessage");
+        Input("HUD/InGame/Chat/Panel/Send Click");
         Assert.Equal("Alice: hello", Game.hud.chat.list.GetComponentInChildren<UnityEngine.UI.Text>().text);
         Assert.Equal(string.Empty, Game.hud.chat.input.text);
         // An empty input sends nothing.
-        Input("HUD/InGame/Chat ChatMessage");
+        Input("HUD/InGame/Chat/Panel/Send Click");
         Assert.Equal(1, Game.hud.chat.list.childCount);
 
-        Input("HUD/InGame/Chat SendEmote 1");
+        Input("HUD/InGame/Chat/Panel/EmoteButton Click");
+        Input("HUD/InGame/Chat/Panel/Emotes/Emote1 Click");
         SpriteRenderer emote = Game.player.transform.Find("Emote").GetComponent<SpriteRenderer>();
         Assert.True(emote.gameObject.activeSelf);
         Assert.Same(Game.hud.chat.emotes[1], emote.sprite);
@@ -110,12 +119,13 @@ public class NetworkTests : SceneTest
         // The granted item waits for the game to start.
         Host.Run(3f);
         Assert.False(Game.hud.inventory.HaveItems(Catalogue.Wood.id, 1));
-        Input("GameController/Network FindGame");
-        Input("GameController/Network StartingGame");
+        Input("HUD/Menu/Ready/FindGame Click");
+        Input("HUD/Menu/Room/Start Click");
         Host.Run(3.5f);
         Assert.True(Game.hud.inventory.HaveItems(Catalogue.Wood.id, 3));
 
-        Input("GameController/Network Disconnect");
+        DieAndContinue();
+        Input("HUD/Menu/Main/Slot0 Click");
         Login("extraReason", "Locked out", "lockDown", true);
         Assert.True(GameController.LockDown);
         Assert.Equal("Locked out", Message);
@@ -123,8 +133,8 @@ public class NetworkTests : SceneTest
 
         // The lock is saved: the next launch's login is refused too.
         Launch();
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Multiplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Multiplayer Click");
         Host.Run(0.5f);
         Assert.True(PhotonNetwork.offlineMode);
     }
@@ -137,7 +147,8 @@ public class NetworkTests : SceneTest
         Login("refunder", "-3");
         Assert.Equal(0, Game.goods.Gems);
         Assert.False(PhotonNetwork.offlineMode);
-        Input("GameController/Network Disconnect");
+        Input("HUD/Menu/Ready/Back Click");
+        Input("HUD/Menu/Main/Slot0 Click");
 
         Login("extraReason", "Refunded", "refunder", "5");
         Assert.Equal(-5, Game.goods.Gems);
@@ -157,7 +168,7 @@ public class NetworkTests : SceneTest
         ES2.Save<bool>(true, Definitions.m_CharacterSavePath + "&tag=confirmhack");
         Launch();
         CreateCharacter(0, "Alice");
-        Input("GameController/Network Multiplayer");
+        Input("HUD/Menu/Ready/Multiplayer Click");
         string parameters = PhotonNetwork.AuthValues.AuthGetParameters;
         Assert.Contains("&h=1&", parameters);
         Assert.Contains("&se=i_us.50&", parameters);

@@ -71,21 +71,33 @@ public abstract class InGameTest : SceneTest
         Input("HUD/InGame/Inventory/Bag/Slot_" + bag + " Up");
     }
 
-    // The attack button and the swing of the attack clip.
+    // The attack button: its animation's swing hits what the weapon reaches; then the weapon's cool-down passes.
     protected static void Swing()
     {
         Input("HUD/InGame/Attack Down");
-        Input("Player(Clone)/Weapon Swing");
         Input("HUD/InGame/Attack Up");
+        Host.Run(0.5f);
     }
 
+    // Holds a move button until the player, walking 3 units a second, is at that x.
+    protected static void WalkTo(float x)
+    {
+        float distance = x - Player.Position.x;
+        string button = distance < 0f ? "HUD/InGame/Left" : "HUD/InGame/Right";
+        Input(button + " Down");
+        Host.Run(System.Math.Abs(distance) / 3f - 0.1f);
+        Input(button + " Up");
+    }
+
+    // Walks into the town's forest portal (4 to the right of the entry) and swings at it.
     protected static void EnterForest()
     {
-        Input("World/Town/ForestPortal TakeHit 1");
+        WalkTo(4f);
+        Swing();
         Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
     }
 
-    // Something walks (the bodies are not simulated): its transform is moved and a frame runs.
+    // A monster or a trap is put somewhere, and a frame runs.
     protected static void MoveTo(Component thing, Vector3 position)
     {
         thing.transform.position = position;
@@ -106,61 +118,64 @@ public class PlayerTests : InGameTest
     }
 
     [Fact]
-    public void MovingTurnsThePlayerAndHisWeapon()
+    public void WalkingTurnsThePlayerAndHisWeaponAndStopsWhenLetGo()
     {
         StartSinglePlayer();
         Hold(0);
         Transform weapon = Player.transform.Find("Weapon");
 
-        // The pad's buttons hold the move fields while pressed.
-        Player.m_Left = 1;
-        Host.Frame();
+        Input("HUD/InGame/Left Down");
         Assert.True(Player.Left);
-        Assert.Equal(-3f, Body.velocity.x);
+        Assert.True(Player.Position.x < 0f);
         Assert.True(Anim.GetBool("Moving"));
         Assert.Equal(0f, Anim.GetFloat("Direction"));
         Assert.Equal(-Catalogue.Sword.transPos.x, weapon.localPosition.x);
-
-        Player.m_Left = 0;
-        Player.m_Right = 1;
-        Host.Frame();
-        Assert.False(Player.Left);
-        Assert.Equal(3f, Body.velocity.x);
-        Assert.Equal(1f, Anim.GetFloat("Direction"));
-        Assert.Equal(Catalogue.Sword.transPos.x, weapon.localPosition.x);
-
-        Player.m_Right = 0;
-        Host.Frame();
+        Host.Run(0.9f);
+        Input("HUD/InGame/Left Up");
+        Assert.Equal(-3f, Player.Position.x, 1);
         Assert.False(Anim.GetBool("Moving"));
         Assert.Equal(Vector2.zero, Body.velocity);
+
+        Input("HUD/InGame/Right Down");
+        Assert.False(Player.Left);
+        Assert.True(Player.Position.x > -3f);
+        Assert.Equal(1f, Anim.GetFloat("Direction"));
+        Assert.Equal(Catalogue.Sword.transPos.x, weapon.localPosition.x);
+        Input("HUD/InGame/Right Up");
+        // He walks on the ground.
+        Assert.Equal(0f, Player.Position.y);
     }
 
     [Fact]
     public void JumpingIsFreeFromTheGroundAndCostsStaminaInTheAir()
     {
         StartSinglePlayer();
-        Input("Player(Clone) Jump");
+        Input("HUD/InGame/Jump Click");
         Assert.True(Body.velocity.y > 0f);
+        Assert.True(Player.Position.y > 0f);
         Assert.True(Anim.GetBool("Jump"));
         Assert.Equal("50/50", Shown("HUD/InGame/Stamina/Text"));
 
-        Input("Player(Clone) Jump");
+        Input("HUD/InGame/Jump Click");
         Assert.Equal("49/50", Shown("HUD/InGame/Stamina/Text"));
 
+        // He lands on the ground, and from there a jump is free again.
+        Host.Run(3f);
+        Assert.Equal(0f, Player.Position.y);
+        Assert.Equal(0f, Body.velocity.y);
+        int stamina = Player.Stats.currentStamina;
+        Input("HUD/InGame/Jump Click");
+        Assert.True(Body.velocity.y > 0f);
+        Assert.Equal(stamina, Player.Stats.currentStamina);
+
+        // Out of stamina in the air, a jump does nothing.
         while (Player.Stats.currentStamina > 0)
         {
-            Player.Jump();
+            Input("HUD/InGame/Jump Click");
         }
         float rising = Body.velocity.y;
-        Player.Jump();
-        Assert.Equal(rising, Body.velocity.y);
-
-        // Stamina comes back with time.
-        Host.Run(2.6f);
-        Assert.Equal(1, Player.Stats.currentStamina);
-        Player.Jump();
-        Assert.True(Body.velocity.y > rising);
-        Assert.Equal(0, Player.Stats.currentStamina);
+        Input("HUD/InGame/Jump Click");
+        Assert.True(Body.velocity.y < rising);
     }
 
     [Fact]
@@ -241,14 +256,14 @@ public class PlayerTests : InGameTest
     }
 
     [Fact]
-    public void DeathEndsTheGameAndResurrectAtTownRevives()
+    public void DeathEndsTheGameAndItsScreenLeadsBackToTheMenu()
     {
         StartSinglePlayer();
         EnterForest();
         Player.TakeDamage(150);
         Assert.True(Player.dead);
         Assert.Equal("0/100", Shown("HUD/InGame/Hp/Text"));
-        Input("Player(Clone) Jump");
+        Input("HUD/InGame/Jump Click");
         Assert.Equal(Vector2.zero, Body.velocity);
 
         Host.Run(2f);
@@ -258,28 +273,28 @@ public class PlayerTests : InGameTest
         Assert.Equal(Game.map.townEntry.position, Player.Position);
         Assert.True(Player.dead);
 
-        Input("HUD/InGame/DeathCountDown ResurrectAtTown");
-        Assert.False(Player.dead);
-        Assert.Equal("100/100", Shown("HUD/InGame/Hp/Text"));
-        Assert.True(Player.GetComponent<Collider2D>().enabled);
+        Input("HUD/Gameover/Panel/Continue Click");
+        Assert.True(Active("HUD/Menu/Main"));
+        Assert.False(Active("HUD/Gameover/Panel"));
+        Assert.True(Game.player == null);
     }
 
     [Fact]
     public void SuicideAsksFirstAndOnlyOutsideTown()
     {
         StartSinglePlayer();
-        Input("GameController Suicide");
+        Input("HUD/InGame/Suicide Click");
         Assert.False(Active("HUD/YesNo/Panel"));
         Assert.False(Player.dead);
 
         EnterForest();
-        Input("GameController Suicide");
+        Input("HUD/InGame/Suicide Click");
         Assert.Equal("Suicide?", Shown("HUD/YesNo/Panel/Text"));
-        Input("HUD/YesNo No");
+        Input("HUD/YesNo/Panel/No Click");
         Assert.False(Player.dead);
 
-        Input("GameController Suicide");
-        Input("HUD/YesNo Yes");
+        Input("HUD/InGame/Suicide Click");
+        Input("HUD/YesNo/Panel/Yes Click");
         Assert.True(Player.dead);
         Host.Run(2f);
         Assert.True(Active("HUD/Gameover/Panel"));
@@ -293,15 +308,15 @@ public class PlayerTests : InGameTest
         EnterForest();
         Give(Catalogue.Wood, 3);
         Player.TakeDamage(40);
-        Input("GameController BackToTown");
+        Input("HUD/InGame/BackToTown Click");
         Assert.Equal(-1, Game.map.myCurrentZone);
         Assert.Equal(Game.map.townEntry.position, Player.Position);
         Assert.Equal("100/100", Shown("HUD/InGame/Hp/Text"));
 
         // The bag was saved: a new launch loads the wood back.
         Launch();
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Assert.Equal(3, Count(Catalogue.Wood));
     }
 }

@@ -18,6 +18,8 @@ public abstract class SceneTest : IDisposable
     {
         dataPath = Directory.CreateTempSubdirectory("game-test-").FullName;
         Environment.SetEnvironmentVariable("GAME_DATA", dataPath);
+        // As the start does: the game's web server stand-in on loopback, GAME_SERVER pointing at it.
+        GameServer.Start();
         Launch();
     }
 
@@ -56,16 +58,16 @@ public abstract class SceneTest : IDisposable
     // Creates a hero in the slot through the menu (race 0 is the first, free one).
     protected static void CreateCharacter(int slot, string nickname)
     {
-        Input("HUD/Menu/Main/Slot" + slot + " Select");
+        Input("HUD/Menu/Main/Slot" + slot + " Click");
         Input("type HUD/CharacterCreate/Nickname " + nickname);
-        Input("HUD/CharacterCreate Create");
+        Input("HUD/CharacterCreate/Create Click");
     }
 
     // A new hero in slot 0, playing alone in town.
     protected static void StartSinglePlayer()
     {
         CreateCharacter(0, "Alice");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         Host.Run(1f);
     }
 

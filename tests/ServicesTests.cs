@@ -12,6 +12,13 @@ public class ServicesTests : SceneTest
         get { return Program.Find("ServerCheck").GetComponent<ServerCheck>(); }
     }
 
+    // Launches with no server reachable (GAME_SERVER unset; the next test sets it again).
+    void WithoutServer()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER", null);
+        Launch();
+    }
+
     // The server's reply, read from a file the next time the check runs (it retries every 120 s until it gets one).
     void ServerReplies(string reply)
     {
@@ -22,6 +29,11 @@ public class ServicesTests : SceneTest
             Check.url = new Uri(file).AbsoluteUri + "?a=game";
         }
         Host.Run(120f);
+    }
+
+    static bool Active(string path)
+    {
+        return Program.Find(path).activeInHierarchy;
     }
 
     static long Now
@@ -45,8 +57,26 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void TheServerReplySetsTimeVersionsAndFlags()
+    public void TheServerCheckAtLaunchSetsTimeVersionsAndFlags()
     {
+        Assert.True(ServerCheck.UPDATED);
+        Assert.InRange(ServerCheck.TS, Now - 5, Now);
+        Assert.Equal(1f, ServerCheck.SERVERVER);
+        Assert.Equal(1f, ServerCheck.SERVERBUILDVER);
+        Assert.False(ServerCheck.NEEDUPDATE);
+        Assert.Equal(1, PlayerPrefs.GetInt("dds"));
+        Assert.Equal("127.0.0.1", ServerCheck.MYIP);
+        Assert.True(ServerCheck.CUSTOMLOG);
+        Assert.True(ServerCheck.GOOGLEREQUIRED);
+        // "dds" on: the launch uploads the save, named by the player's uid.
+        Launch();
+        Assert.Equal(ES2.LoadRaw(Definitions.m_CharacterSavePath), File.ReadAllBytes(Path.Combine(dataPath, "server", "saves", Game.uid)));
+    }
+
+    [Fact]
+    public void AReplyWithARequiredUpdateSetsItsFlagsAndKeepsTheBuildVersion()
+    {
+        WithoutServer();
         Assert.False(ServerCheck.UPDATED);
         long ts = Now;
         ServerReplies(ts + ",1.5,1,2.25,7,127.0.0.1,0,0");
@@ -70,6 +100,7 @@ public class ServicesTests : SceneTest
     [Fact]
     public void AnEmptyReplyRetriesAndAnUpdateNotRequiredKeepsNoBuildVersion()
     {
+        WithoutServer();
         ServerReplies("");
         Assert.False(ServerCheck.UPDATED);
 
@@ -85,27 +116,23 @@ public class ServicesTests : SceneTest
     [Fact]
     public void ThePromoReplyShowsItsBannerOnTheGameoverAndMenu()
     {
-        string banner = Path.Combine(dataPath, "banner.png");
-        File.WriteAllBytes(banner, Png(8, 4));
-        string reply = Path.Combine(dataPath, "promo.txt");
-        File.WriteAllText(reply, "7,https://studio.example/app/promo7," + new Uri(banner).AbsoluteUri);
-
-        // The promo wakes with its url pointed at the reply (the scene's own fetch found no network).
-        Promo promo = Program.Find("Promo").GetComponent<Promo>();
-        promo.url = new Uri(reply).AbsoluteUri + "?a=game";
-        Host.Send(promo, "Awake");
-        Host.Run(0.1f);
-
+        // The server's promo names an image it serves itself (64 x 32).
         Sprite shown = Program.Find("HUD/Gameover/Panel/Promo").GetComponent<Image>().sprite;
-        Assert.Equal(8, shown.texture.width);
-        Assert.Equal(4, shown.texture.height);
+        Assert.Equal(64, shown.texture.width);
+        Assert.Equal(32, shown.texture.height);
         Assert.Same(shown, Program.Find("HUD/Menu/Main/Promo").GetComponent<Image>().sprite);
+        string log = StoreTests.Log(() => Input("HUD/Menu/Main/Promo Click"));
+        Assert.Contains("OpenURL: ", log);
     }
 
     [Fact]
     public void ARewardedAdForGemsPaysTwoGemsOnceAndCountsTheView()
     {
-        Input("GameController/AdPromo WatchAdForGems");
+        // The button shows when the main menu is shown again after the server check.
+        Assert.False(Active("HUD/Menu/Main/AdForGems"));
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/CharacterCreate/Back Click");
+        Input("HUD/Menu/Main/AdForGems Click");
         Host.Run(0.2f);
 
         Assert.Equal(2, Game.goods.Gems);
@@ -133,8 +160,7 @@ public class ServicesTests : SceneTest
         ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
         Launch();
         CreateCharacter(0, "Alice");
-        ServerReplies(Now + ",1.5,0,2.25,7,127.0.0.1,0,0");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Ready/Singleplayer Click");
 
         Assert.False(Game.goods.timeCheat);
         GameObject chest = Game.adPromo.currentChest;
@@ -153,16 +179,16 @@ public class ServicesTests : SceneTest
     {
         // The last chest was opened two hours ago: the next one is due.
         ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
-        Launch();
+        WithoutServer();
         CreateCharacter(0, "Alice");
         ServerReplies(Now + 3 * 86400 + ",1.5,0,2.25,7,127.0.0.1,0,0");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Ready/Back Click");
+        Assert.False(Active("HUD/Menu/Main/AdForGems"));
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
 
         Assert.True(Game.goods.timeCheat);
         Assert.Null(Game.adPromo.currentChest);
-        Input("GameController/AdPromo WatchAdForGems");
-        Host.Run(0.2f);
-        Assert.Equal(0, Game.goods.Gems);
         Assert.Equal(0, AdManager.instance.ViewCount);
     }
 
@@ -172,7 +198,7 @@ public class ServicesTests : SceneTest
         StartSinglePlayer();
         InventoryManager bag = Game.hud.inventory;
         Game.goods.AddGem(5);
-        Input("GameController Save");
+        Input("HUD/InGame/Save Click");
         string cloud = Path.Combine(dataPath, "playgames-saves");
         Assert.Equal(ES2.LoadRaw(Definitions.m_CharacterSavePath), File.ReadAllBytes(Path.Combine(cloud, "cloudsave")));
 
@@ -211,12 +237,18 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
-    public void AFacebookShareWithoutAScreenshotSharesTheStoreLink()
+    public void ShareOnTheGameoverScreenUploadsTheScreenshotAndPostsItsAddress()
     {
-        Assert.Null(Game.screenshot.ImageData);
-        string log = StoreTests.Log(() => Input("GameController/Social PostFacebook"));
+        CreateCharacter(0, "Alice");
+        Input("HUD/Menu/Ready/Singleplayer Click");
+        Game.player.TakeDamage(999);
+        Host.Run(2f);
+        Assert.NotNull(Game.screenshot.ImageData);
+        string log = StoreTests.Log(() => Input("HUD/Gameover/Panel/Share Click"));
         Assert.Contains("Facebook: shared https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier, log);
-        Assert.Contains("with http://www.studio.example/app/images/ps2.png", log);
+        string[] stored = Directory.GetFiles(Path.Combine(dataPath, "server", "screenshots"));
+        Assert.Equal(Game.screenshot.ImageData, File.ReadAllBytes(Assert.Single(stored)));
+        Assert.Contains("with " + Environment.GetEnvironmentVariable("GAME_SERVER") + "/screenshots/" + Path.GetFileName(stored[0]), log);
         Assert.Contains("success: FBPosted", log);
         Assert.True(Program.Find("HUD/Gameover/Panel/Share").GetComponent<Button>().interactable);
     }
@@ -228,8 +260,8 @@ public class ServicesTests : SceneTest
         Assert.Equal(1f, sfx.volume);
         Assert.True(Game.sound.SoundOn);
 
-        Input("GameController/Sound ToggleSound");
-        Input("GameController/Sound ToggleMusic");
+        Input("HUD/Menu/Main/Sound Click");
+        Input("HUD/Menu/Main/Music Click");
         Assert.Equal(0, PlayerPrefs.GetInt("sound"));
         Assert.Equal(0, PlayerPrefs.GetInt("music"));
         Assert.Equal(0f, sfx.volume);
@@ -240,7 +272,7 @@ public class ServicesTests : SceneTest
         Assert.Equal(0f, Program.Find("GameController/Sound/Sfx").GetComponent<InAudioNode>().volume);
         Assert.All(Game.sound.musicGroups, g => Assert.True(g.muted));
 
-        Input("GameController/Sound ToggleMusic");
+        Input("HUD/Menu/Main/Music Click");
         Assert.Equal(1, PlayerPrefs.GetInt("music"));
         Assert.True(Game.sound.SoundOn);
         Assert.All(Game.sound.musicGroups, g => Assert.False(g.muted));

@@ -42,9 +42,10 @@ public class StoreTests : SceneTest
         StartSinglePlayer();
         string log = Log(() =>
         {
+            Input("HUD/InGame/GemShop Click");
             for (int i = 0; i < 5; i++)
             {
-                Input("HUD/InGame/Iap Buy " + i);
+                Input("HUD/InGame/Iap/Panel/Buy" + i + " Click");
             }
         });
         foreach (string id in new[] { PPPP.kCoins2000, PPPP.kCoins10000, PPPP.kCoins50000, PPPP.kCoins100000, PPPP.kCoins500000 })
@@ -60,7 +61,8 @@ public class StoreTests : SceneTest
     {
         StartSinglePlayer();
         UnityPurchasing.TestPays = true;
-        string log = Log(() => Input("HUD/InGame/Iap Buy 1"));
+        Input("HUD/InGame/GemShop Click");
+        string log = Log(() => Input("HUD/InGame/Iap/Panel/Buy1 Click"));
 
         Assert.Contains("Invalid Receipt:" + PPPP.kCoins10000, log);
         Assert.Equal(0, Game.goods.Gems);

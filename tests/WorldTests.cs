@@ -37,6 +37,18 @@ public class WorldTests : InGameTest
         Input("HUD/InGame/Attack Up");
     }
 
+    // Walks to a spot a held tool's swing reaches from: one to the left of the thing.
+    static void WalkUpTo(Component thing)
+    {
+        WalkTo(thing.transform.position.x - 1f);
+    }
+
+    static void EnterArena()
+    {
+        WalkTo(7f);
+        Swing();
+    }
+
     static string Said
     {
         get { return Shown("HUD/InGame/Conversation/Panel/Dialog"); }
@@ -46,20 +58,22 @@ public class WorldTests : InGameTest
     public void SwingAtThePortalEntersTheForestAndTheExitBringsThePlayerBack()
     {
         StartSinglePlayer();
-        // Standing in the portal shows its title.
-        Assert.True(Active("World/Town/ForestPortal/Title"));
         Hold(0);
+        // A swing short of the portal does nothing; standing in it shows its title.
+        WalkTo(2f);
+        Swing();
+        Assert.Equal(-1, Game.map.myCurrentZone);
+        Assert.False(Active("World/Town/ForestPortal/Title"));
+        WalkTo(4f);
+        Assert.True(Active("World/Town/ForestPortal/Title"));
         Swing();
         Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
         Assert.Equal(Forest.entry.position, Player.Position);
         Assert.Equal(2, Forest.GetComponentsInChildren<Resource>().Length);
         Assert.Equal(2, Enemies(Forest).Length);
 
-        // A portal the player no longer stands in does nothing.
-        Input("World/Town/ArenaPortal TakeHit 1");
-        Assert.Equal(Catalogue.Forest.zoneId, Game.map.myCurrentZone);
-
-        Input("World/Forest/Exit TakeHit 1");
+        WalkTo(Forest.entry.position.x - 4f);
+        Swing();
         Assert.Equal(-1, Game.map.myCurrentZone);
         Assert.Equal(Game.map.townEntry.position, Player.Position);
         // The zone nobody is in starts over.
@@ -74,6 +88,7 @@ public class WorldTests : InGameTest
         StartSinglePlayer();
         EnterForest();
         Resource tree = Node(Catalogue.Tree);
+        WalkUpTo(tree);
         Hold(1);
         Swing();
         Assert.Equal(2, tree.currentHp);
@@ -84,10 +99,10 @@ public class WorldTests : InGameTest
         ItemDrop[] drops = Object.FindObjectsOfType<ItemDrop>();
         Assert.NotEmpty(drops);
         int wood = Count(Catalogue.Wood), apples = Count(Catalogue.Apple);
-        // The loot lands where the player stands; he steps off and back on to take it.
-        Vector3 spot = Player.Position;
-        MoveTo(Player, spot + new Vector3(3f, 0f, 0f));
-        MoveTo(Player, spot);
+        // The loot is thrown up and lands around the tree; he walks over the ground there to take it.
+        float spot = Player.Position.x;
+        WalkTo(spot - 3f);
+        WalkTo(spot + 5f);
         Assert.All(drops, d => Assert.False(d.gameObject.activeSelf));
         Assert.Equal(drops.Length, Count(Catalogue.Wood) - wood + Count(Catalogue.Apple) - apples);
     }
@@ -101,12 +116,13 @@ public class WorldTests : InGameTest
         EnterForest();
         Resource tree = Node(Catalogue.Tree), rock = Node(Catalogue.Rock);
 
+        WalkUpTo(tree);
         Hold(0);
         Swing();
         Assert.Equal(4, tree.currentHp);
-        Assert.Equal(6, rock.currentHp);
         Assert.NotEqual(Definitions.kNeedBetterEquipement, Shown("HUD/Message/Panel/Text"));
 
+        WalkUpTo(rock);
         Hold(2);
         Swing();
         Assert.Equal(6, rock.currentHp);
@@ -124,7 +140,6 @@ public class WorldTests : InGameTest
 
         // A swing while the sword is still being drawn does nothing.
         Input("HUD/InGame/Inventory/Hotkeys/Slot_0 Down");
-        Input("Player(Clone)/Weapon Swing");
         Assert.Equal(10, slime.hp);
 
         Host.Run(0.5f);
@@ -136,6 +151,8 @@ public class WorldTests : InGameTest
         Swing();
         Assert.Equal(10 - Catalogue.Sword.Damage, slime.hp);
 
+        // Each hit knocks it back: he walks up to it again.
+        WalkUpTo(slime);
         Hold(0);
         Swing();
         Assert.False(slime.alive);
@@ -174,10 +191,11 @@ public class WorldTests : InGameTest
         Assert.Equal(Definitions.kCantDropText, Shown("HUD/Message/Panel/Text"));
         Assert.Equal(1, Count(Catalogue.SpikeTrap));
 
-        Input("World/Town/ArenaPortal TakeHit 1");
-        Input("HUD/InGame/Attack Down");
-        Input("HUD/InGame/Attack Up");
-        Assert.Equal(1, Count(Catalogue.SpikeTrap));
+        Hold(0);
+        EnterArena();
+        Place(Catalogue.SpikeTrap);
+        Assert.Equal(Catalogue.Arena.zoneId, Game.map.myCurrentZone);
+        Assert.Equal(2, Count(Catalogue.SpikeTrap));
         Assert.DoesNotContain(Object.FindObjectsOfType<Trap>(), t => t.itemAsset == Catalogue.SpikeTrap);
     }
 
@@ -189,12 +207,14 @@ public class WorldTests : InGameTest
         Player.TakeDamage(30);
         Place(Catalogue.HealTrap);
         LifeTimeTrap trap = Placed<LifeTimeTrap>(Catalogue.HealTrap);
+        int healed = Hp;
         Host.Run(1f);
-        Assert.Equal(75, Hp);
+        Assert.Equal(healed + 5, Hp);
 
-        MoveTo(Player, trap.transform.position + new Vector3(5f, 0f, 0f));
+        WalkTo(trap.transform.position.x + 5f);
+        healed = Hp;
         Host.Run(2f);
-        Assert.Equal(75, Hp);
+        Assert.Equal(healed, Hp);
         Host.Run(8f);
         Assert.False(trap.gameObject.activeSelf);
     }
@@ -227,7 +247,7 @@ public class WorldTests : InGameTest
     public void ArenaStartsOnEntryAndBringsItsBoss()
     {
         StartSinglePlayer();
-        Input("World/Town/ArenaPortal TakeHit 1");
+        EnterArena();
         Assert.Equal(Catalogue.Arena.zoneId, Game.map.myCurrentZone);
         Assert.Equal(Arena.entry.position, Player.Position);
         // Started: its gate closes so it cannot start twice.
@@ -253,7 +273,8 @@ public class WorldTests : InGameTest
         MoveTo(trap, pit.position);
         Assert.False(trap.alive);
 
-        MoveTo(Player, pit.position);
+        // Walking left past the exit, he falls off the end of the ground into it.
+        WalkTo(pit.position.x);
         Assert.True(Player.dead);
         Host.Run(2f);
         Assert.Equal("Forest", Shown("HUD/Gameover/Panel/Info"));
@@ -264,13 +285,14 @@ public class WorldTests : InGameTest
     {
         StartSinglePlayer();
         EnterForest();
+        WalkUpTo(Program.Find("World/Forest/Elder").transform);
         Hold(0);
         Swing();
         Assert.Equal("Welcome, traveller.", Said);
         Assert.Equal("Wood x3 > Coin x10", Shown("HUD/InGame/Conversation/Panel/Quest"));
-        Input("HUD/InGame/Conversation Next");
+        Input("HUD/InGame/Conversation/Panel/Next Click");
         Assert.Equal("Cut 3 Wood in the forest and bring it to me.", Said);
-        Input("HUD/InGame/Conversation Next");
+        Input("HUD/InGame/Conversation/Panel/Next Click");
         Assert.False(Active("HUD/InGame/Conversation/Panel"));
 
         // Without the wood he only repeats himself.
@@ -287,9 +309,10 @@ public class WorldTests : InGameTest
         Assert.Equal("The forest rocks hold good stone.", Said);
 
         Launch();
-        Input("HUD/Menu/Main/Slot0 Select");
-        Input("GameController/Network Singleplayer");
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
         EnterForest();
+        WalkUpTo(Program.Find("World/Forest/Elder").transform);
         Hold(0);
         Swing();
         Assert.Equal("The forest rocks hold good stone.", Said);
@@ -301,6 +324,7 @@ public class WorldTests : InGameTest
     {
         StartSinglePlayer();
         EnterForest();
+        WalkUpTo(Program.Find("World/Forest/Elder").transform);
         Hold(0);
         Swing();
         Give(Catalogue.Wood, 3);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): Animator, keeping its parameters (no animation runs).
+// Stand-in for UnityEngine (the Unity engine): Animator, keeping its parameters (no animation runs); a trigger raises its clip's event.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,6 +6,15 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         readonly Dictionary<int, float> m_Params = new Dictionary<int, float>();
+        // The animation events of the clips triggers start (in Unity, data of the clip), kept through Instantiate.
+        List<int> m_EventTriggers = new List<int>();
+        List<string> m_EventFunctions = new List<string>();
+
+        public void AddClipEvent(string trigger, string function)
+        {
+            m_EventTriggers.Add(StringToHash(trigger));
+            m_EventFunctions.Add(function);
+        }
 
         public static int StringToHash(string name)
         {
@@ -30,7 +39,13 @@ namespace UnityEngine
         public int GetInteger(int id) { return (int)GetFloat(id); }
         public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-        public void SetTrigger(int id) { SetBool(id, true); }
+        public void SetTrigger(int id)
+        {
+            SetBool(id, true);
+            int clip = m_EventTriggers.IndexOf(id);
+            if (clip >= 0)
+                gameObject.SendMessage(m_EventFunctions[clip]);
+        }
         public void ResetTrigger(int id) { SetBool(id, false); }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }

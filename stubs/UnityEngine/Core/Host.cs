@@ -60,6 +60,7 @@ namespace UnityEngine
                 if (i.m_At <= Time.s_Time + 1e-5 && s_Invokes.Remove(i))
                     Send(i.m_Target, i.m_Method);
             Raise(Tick);
+            Rigidbody2D.StepBodies();
             Collider2D.StepContacts();
             foreach (Coroutine c in s_Coroutines.ToArray())
                 if (c.Ready(true))

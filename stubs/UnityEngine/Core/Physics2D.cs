@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): 2D colliders and rigid bodies (not simulated) with trigger contacts.
+// Stand-in for UnityEngine (the Unity engine): 2D colliders with trigger contacts, and rigid bodies that fall and follow their velocity.
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +11,7 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
 
-        Vector2 Center { get { return (Vector2)transform.position + offset; } }
+        internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
 
         // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap.
         internal static void StepContacts()
@@ -108,5 +108,42 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
 
         public void AddForce(Vector2 force) { velocity += force * Time.fixedDeltaTime; }
+
+        // Before the contacts: gravity, then each body's position follows its velocity; a falling body comes to rest on
+        // top of a solid box it comes down on (its velocity exactly 0, until what drives it sets it again). Nothing
+        // else is simulated.
+        internal static void StepBodies()
+        {
+            var bodies = new List<Rigidbody2D>();
+            var solids = new List<BoxCollider2D>();
+            foreach (GameObject go in Host.s_All)
+                foreach (Component c in go.m_Components)
+                    if (c.m_Live && c is Rigidbody2D body && !body.isKinematic)
+                        bodies.Add(body);
+                    else if (c.m_Live && c is BoxCollider2D box && !box.isTrigger)
+                        solids.Add(box);
+            float dt = Time.deltaTime;
+            foreach (Rigidbody2D body in bodies)
+            {
+                BoxCollider2D own = body.GetComponent<BoxCollider2D>();
+                Vector2 size = own != null ? own.size : Vector2.zero, offset = own != null ? own.offset : Vector2.zero;
+                Vector2 v = body.velocity;
+                v.y -= 9.81f * dt;
+                Vector3 p = body.transform.position;
+                float x = p.x + v.x * dt, bottom = p.y + offset.y - size.y / 2f, next = bottom + v.y * dt;
+                foreach (BoxCollider2D solid in solids)
+                {
+                    float top = solid.Center.y + solid.size.y / 2f;
+                    if (v.y <= 0f && solid.gameObject != body.gameObject && bottom >= top - 0.01f && next <= top
+                        && Math.Abs(x + offset.x - solid.Center.x) < (size.x + solid.size.x) / 2f)
+                    {
+                        next = top;
+                        v = Vector2.zero;
+                    }
+                }
+                body.transform.position = new Vector3(x, next - offset.y + size.y / 2f, p.z);
+                body.velocity = v;
+            }
+        }
     }
 }

@@ -1,11 +1,7 @@
-// Stand-in for UnityEngine (the Unity engine): WWW — file:// read from disk, loopback http(s) through HttpClient, the game's own server hosts to the address GAME_SERVER names, any other host fails at once without sending.
+// Stand-in for UnityEngine (the Unity engine): WWW — file:// read from disk, loopback http(s) through HttpClient (answered before the next frame: the host runs frames faster than real time), the game's server scripts to the address GAME_SERVER names, any other host fails at once without sending.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Reflection.Metadata;
-using System.Reflection.Metadata.Ecma335;
-using System.Reflection.PortableExecutable;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -14,7 +10,6 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(5) };
-        static readonly Lazy<HashSet<string>> serverHosts = new Lazy<HashSet<string>>(ServerHosts);
 
         volatile bool done;
         byte[] data;
@@ -45,11 +40,11 @@ namespace UnityEngine
             }
             else if ((uri.Scheme == "http" || uri.Scheme == "https") && uri.IsLoopback)
             {
-                Task.Run(() => Fetch(uri, form));
+                Fetch(uri, form).Wait();
             }
             else if ((server = ToGameServer(uri)) != null)
             {
-                Task.Run(() => Fetch(server, form));
+                Fetch(server, form).Wait();
             }
             else
             {
@@ -57,8 +52,9 @@ namespace UnityEngine
             }
         }
 
-        // A request for one of the game's own server hosts goes, with its path and query, to the loopback address
-        // GAME_SERVER names, as a hosts entry would; null when the setting is unset or the host is another.
+        // A request for one of the game's server scripts (its hosts serve the .php scripts; store pages are only opened
+        // with OpenURL) goes, with its path and query, to the loopback address GAME_SERVER names, as a hosts entry
+        // would; null when the setting is unset or the address is another.
         static Uri ToGameServer(Uri uri)
         {
             Uri server;
@@ -67,28 +63,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            return serverHosts.Value.Contains(uri.Host) ? new Uri(server, uri.PathAndQuery) : null;
-        }
-
-        // The game's own server hosts: those of the scripts' http(s) addresses of .php scripts, read from the
-        // string literals compiled into this assembly (store pages are only opened with OpenURL, never fetched).
-        static HashSet<string> ServerHosts()
-        {
-            HashSet<string> hosts = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            using (PEReader pe = new PEReader(File.OpenRead(typeof(WWW).Assembly.Location)))
-            {
-                MetadataReader metadata = pe.GetMetadataReader();
-                for (UserStringHandle h = MetadataTokens.UserStringHandle(1); !h.IsNil; h = metadata.GetNextHandle(h))
-                {
-                    Uri literal;
-                    if (Uri.TryCreate(metadata.GetUserString(h), UriKind.Absolute, out literal) && (literal.Scheme == "http" || literal.Scheme == "https")
-                        && literal.AbsolutePath.EndsWith(".php"))
-                    {
-                        hosts.Add(literal.Host);
-                    }
-                }
-            }
-            return hosts;
+            return uri.AbsolutePath.EndsWith(".php") ? new Uri(server, uri.PathAndQuery) : null;
         }
 
         async Task Fetch(Uri uri, WWWForm form)
