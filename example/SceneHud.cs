@@ -46,6 +46,7 @@ public static partial class Scene
         Button(g, "BackToTown", () => Gc.BackToTown());
         Button(g, "Suicide", () => Gc.Suicide());
         Button(g, "Quit", () => Gc.Quit());
+        Button(g, "CloudLoad", () => Gc.social.LoadFromCloud());
         Inventory(g);
         Storage(g);
         hud.crafting = Crafting(g, "Crafting", Catalogue.Recipes);
@@ -175,7 +176,6 @@ public static partial class Scene
         Button(main, "Music", () => Gc.sound.ToggleMusic());
         Button(main, "Rate", () => Gc.Rate());
         Button(main, "Leaderboard", () => Gc.social.GetHighScores());
-        Button(main, "CloudLoad", () => Gc.social.LoadFromCloud());
         Img(main, "Promo");
 
         hud.menu.readyScreen = UI(m, "Ready");

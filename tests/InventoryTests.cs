@@ -333,4 +333,19 @@ public class InventoryTests : ItemSceneTest
         Assert.Equal(15, chest.Items(1).Quantity);
         Assert.Equal(10, Qty(3));
     }
+
+    [Fact]
+    public void AMoveBetweenBagAndChestIsSavedForBoth()
+    {
+        StartSinglePlayer();
+        Bag.AddToInventory(Catalogue.Wood, 4);
+        Input("HUD/InGame/Save Click");
+        Drag(Slot(4), "HUD/InGame/Chest/Slots/Chest_0");
+        // A new launch, with no save since the move: the wood is in the chest only.
+        Launch();
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
+        Assert.Equal(-1, Id(4));
+        Assert.Equal(4, Game.hud.storage.Items(0).Quantity);
+    }
 }

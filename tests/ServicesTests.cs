@@ -223,6 +223,26 @@ public class ServicesTests : SceneTest
     }
 
     [Fact]
+    public void LoadingTheCloudSaveRestoresTheBagAndGems()
+    {
+        StartSinglePlayer();
+        Game.goods.AddGem(5);
+        Input("HUD/InGame/Save Click");
+        // A later session loses the apple and the gems from the local save, then loads the cloud save.
+        Launch();
+        Input("HUD/Menu/Main/Slot0 Click");
+        Input("HUD/Menu/Ready/Singleplayer Click");
+        Game.hud.inventory.RemoveItems(Catalogue.Apple.id, 1);
+        Game.goods.RemoveGems(5);
+        Game.SaveNoSync();
+        Input("HUD/InGame/CloudLoad Click");
+        Assert.Equal(0, Game.goods.Gems);
+        Input("HUD/YesNo/Panel/Yes Click");
+        Assert.True(Game.hud.inventory.HaveItems(Catalogue.Apple.id, 1));
+        Assert.Equal(5, Game.goods.Gems);
+    }
+
+    [Fact]
     public void HighScoresOver700AreNotPosted()
     {
         string board = StoreTests.Log(() =>
@@ -250,6 +270,9 @@ public class ServicesTests : SceneTest
         Assert.Equal(Game.screenshot.ImageData, File.ReadAllBytes(Assert.Single(stored)));
         Assert.Contains("with " + Environment.GetEnvironmentVariable("GAME_SERVER") + "/screenshots/" + Path.GetFileName(stored[0]), log);
         Assert.Contains("success: FBPosted", log);
+        log = StoreTests.Log(() => Input("HUD/Gameover/Panel/ShareOthers Click"));
+        Assert.Contains("startActivity(android.content.Intent)", log);
+        Assert.DoesNotContain("Exception", log);
         Assert.True(Program.Find("HUD/Gameover/Panel/Share").GetComponent<Button>().interactable);
     }
 

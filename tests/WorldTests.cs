@@ -104,6 +104,7 @@ public class WorldTests : InGameTest
         WalkTo(spot - 3f);
         WalkTo(spot + 5f);
         Assert.All(drops, d => Assert.False(d.gameObject.activeSelf));
+        Assert.Matches("^Looted (Wood|Apple)$", Shown("HUD/Message/Panel/Text"));
         Assert.Equal(drops.Length, Count(Catalogue.Wood) - wood + Count(Catalogue.Apple) - apples);
     }
 
