@@ -32,6 +32,12 @@ public class CraftingTests : ItemSceneTest
         Assert.Equal(1, Qty(4));
         Assert.False(Bag.HaveItems(Catalogue.Stone.id, 1));
         Assert.Equal(Catalogue.Axe.id, Id(5));
+
+        // The list's second recipe (#1), the spike trap.
+        Bag.AddToInventory(Catalogue.Wood, 2);
+        Input("HUD/InGame/Crafting/Panel/List/CraftSlot(Clone)#1 Click");
+        Input("HUD/InGame/Crafting/Panel/Craft Click");
+        Assert.True(Bag.HaveItems(Catalogue.SpikeTrap.id, 1));
     }
 
     [Fact]
