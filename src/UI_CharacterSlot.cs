@@ -109,6 +109,7 @@ public class UI_CharacterSlot : MonoBehaviour
 
         GameController.instance.hud.inventory.Delete();
         GameController.instance.map.Delete();
+        GameController.instance.DeleteZoneSave();
 
         ClearSlot();
     }
