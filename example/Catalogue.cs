@@ -144,7 +144,12 @@ public static class Catalogue
 
         TreeDrops = Load<DropAssetList>("TreeDrops", d => d.items = new[] { Wood, Apple });
         RockDrops = Load<DropAssetList>("RockDrops", d => d.items = new[] { Stone });
-        ChestDrops = Load<DropAssetList>("ChestDrops", d => d.items = new[] { Coin, Apple, CombineScroll });
+        // Gear and the combo book are loot (the boss's drops, the ad chest's); each needs a chance, or its rarity weighs 2000.
+        foreach (ItemAsset gear in new[] { Armour, Hat, Shield, RegenRing, PoisonRing, ComboBook })
+        {
+            gear.chance = 20;
+        }
+        ChestDrops = Load<DropAssetList>("ChestDrops", d => d.items = new[] { Coin, Apple, CombineScroll, ComboBook });
         Tree = Node(100026, "Tree", ItemType.Axe, 4, 1, 2, TreeDrops);
         Tree.canFlip = true;
         Rock = Node(100027, "Rock", ItemType.PickAxe, 6, 1, 3, RockDrops);
@@ -173,7 +178,8 @@ public static class Catalogue
         Validation.minAge = 0f;
         Validation.maxAge = 2f;
 
-        Recipes = RecipeList("Recipes", Recipe(Axe, 1, Wood, 2, Stone, 1), Recipe(SpikeTrap, 1, Wood, 3));
+        Recipes = RecipeList("Recipes", Recipe(Axe, 1, Wood, 2, Stone, 1), Recipe(SpikeTrap, 1, Wood, 3),
+            Recipe(Workbench, 1, Wood, 4, Stone, 2), Recipe(HealTrap, 1, Apple, 2, Wood, 2), Recipe(MissileTurret, 1, Stone, 4, Wood, 2), Recipe(Missile, 5, Stone, 1));
         WorkbenchRecipes = RecipeList("WorkbenchRecipes", Recipe(Sword, 1, Wood, 1, Stone, 3));
 
         Combines = ScriptableObject.CreateInstance<CombineRecipeList>();
@@ -193,7 +199,7 @@ public static class Catalogue
             new[] { "Welcome, traveller.", "Cut 3 Wood in the forest and bring it to me." }, new[] { "Thank you! Here are some coins." });
 
         Slime = Unit(200001, "Slime", 10, 3, Sfx.loot, Coin, 0, 1, Apple, Wood);
-        Boss = Unit(200002, "Boss", 200, 15, Sfx.bossEnd, Gem, 1, 2, Meat, CombineScroll);
+        Boss = Unit(200002, "Boss", 200, 15, Sfx.bossEnd, Gem, 1, 2, Meat, CombineScroll, Armour, Hat, Shield, RegenRing, PoisonRing);
         PetUnit = Unit(200003, "PetUnit", 20, 0, Sfx.none, null, 0, 0);
         Units = ScriptableObject.CreateInstance<UnitsAssetList>();
         Units.units = new[] { Slime, Boss, PetUnit };

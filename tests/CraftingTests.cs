@@ -41,9 +41,9 @@ public class CraftingTests : ItemSceneTest
         CraftingManager crafting = Game.hud.crafting;
         Input("HUD/InGame/CraftingButton Click");
         Input("HUD/InGame/Crafting/Panel/Weapons Click");
-        Assert.Equal(new[] { false, false }, RecipesShown(crafting));
+        Assert.DoesNotContain(true, RecipesShown(crafting));
         Input("HUD/InGame/Crafting/Panel/Others Click");
-        Assert.Equal(new[] { true, true }, RecipesShown(crafting));
+        Assert.DoesNotContain(false, RecipesShown(crafting));
 
         Bag.AddToInventory(Catalogue.Wood, 2);
         AddUntilFull(Catalogue.Stone);
