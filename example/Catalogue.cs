@@ -19,7 +19,8 @@ public static class Catalogue
     public static QuestAsset FirstQuest, SecondQuest;
     public static UnitAsset Slime, Boss, PetUnit;
     public static UnitAssetList ForestEnemies, ArenaEnemies;
-    public static ZoneAsset Forest, Arena;
+    public static ZoneAsset Forest, Arena, Survival;
+    public static SurvivalMonsterAssetList SurvivalMonsters;
     public static DropAssetList TreeDrops, RockDrops, ChestDrops;
 
     public static Sprite Blank(string name)
@@ -212,6 +213,11 @@ public static class Catalogue
         Arena.arena = true;
         Arena.canPlace = false;
         Arena.townOnDeath = true;
+        // Each night brings a wave of the day's list: slimes on day 1, the boss too from day 2.
+        Survival = Zone(2, "Survival");
+        Survival.survival = true;
+        SurvivalMonsters = ScriptableObject.CreateInstance<SurvivalMonsterAssetList>();
+        SurvivalMonsters.dayMonsters = new[] { ForestEnemies, ArenaEnemies };
     }
 
     static ItemAsset Item(int id, string name, ItemType type, int stack, int sellPrice)

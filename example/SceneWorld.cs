@@ -6,7 +6,8 @@ using UnityEngine.UI;
 public static partial class Scene
 {
     // Each zone stands on its ground; the player walks (3 units a second) from its entry to what he swings at. In town
-    // the own trade stand is 2 to the left, the forest portal 4 and the arena portal 7 to the right; in each zone the
+    // the own trade stand is 2 to the left, the forest portal 4, the arena portal 7 and the survival portal 10 to the
+    // right; the survival zone lies at x -70, y 31, within the bounds its player is kept in; in each zone the
     // exit is 4 to the left of the entry. The forest's elder, tree and rock are 2.5, 4.5 and 6.5 to the right, and past
     // the end of its ground, left of the exit, a pit.
     static GameObject World()
@@ -23,6 +24,7 @@ public static partial class Scene
         Ground(t, -12f, 16f);
         Portal(t, "ForestPortal", new Vector2(4f, 0f), Catalogue.Forest, false);
         Portal(t, "ArenaPortal", new Vector2(7f, 0f), Catalogue.Arena, false);
+        Portal(t, "SurvivalPortal", new Vector2(10f, 0f), Catalogue.Survival, false);
         Teleporter host = Portal(t, "HostPortal", new Vector2(-8f, 0f), null, false);
         host.GetComponent<Collider2D>().enabled = false;
         town.hostPortal = host.gameObject.AddComponent<HostPortal>();
@@ -67,14 +69,19 @@ public static partial class Scene
         arena.enemyLists = new[] { Catalogue.ArenaEnemies };
         arena.spawnPoints = new[] { Point(arena.transform, "Spawn0", 5f), Point(arena.transform, "Spawn1", 7f) };
 
-        map.zones = new[] { forest, arena };
+        SurvivalZoneController survival = (SurvivalZoneController)ZoneObject(root.transform, "Survival", typeof(SurvivalZoneController), Catalogue.Survival, -70f, 31f);
+        survival.monsters = Catalogue.SurvivalMonsters;
+        survival.enemyPoints = new[] { Point(survival.transform, "Enemy0", 8f), Point(survival.transform, "Enemy1", 11f) };
+        survival.enemyCount = 2;
+
+        map.zones = new[] { forest, arena, survival };
         return root;
     }
 
-    static Zone ZoneObject(Transform parent, string name, Type script, ZoneAsset asset, float x)
+    static Zone ZoneObject(Transform parent, string name, Type script, ZoneAsset asset, float x, float y = 0f)
     {
         GameObject go = Obj(parent, name, typeof(PhotonView), script);
-        go.transform.localPosition = new Vector3(x, 0f, 0f);
+        go.transform.localPosition = new Vector3(x, y, 0f);
         Zone zone = (Zone)go.GetComponent(script);
         zone.zoneAsset = asset;
         zone.entry = Point(go.transform, "Entry", 0f);
