@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ServicesTests : SceneTest
+public class ServicesTests : InGameTest
 {
     static ServerCheck Check
     {
@@ -29,11 +29,6 @@ public class ServicesTests : SceneTest
             Check.url = new Uri(file).AbsoluteUri + "?a=game";
         }
         Host.Run(120f);
-    }
-
-    static bool Active(string path)
-    {
-        return Program.Find(path).activeInHierarchy;
     }
 
     static long Now
@@ -167,7 +162,9 @@ public class ServicesTests : SceneTest
         Assert.True(chest.activeInHierarchy);
         Assert.Equal(Game.town.otherEntry.position.x, chest.transform.position.x);
 
-        chest.GetComponent<AdChest>().TakeHit(0);
+        // The player walks up to it and swings; its video plays and it opens.
+        WalkTo(chest.transform.position.x - 0.5f);
+        Swing();
         Host.Run(0.5f);
         Assert.Equal(1, AdManager.instance.ViewCount);
         Assert.False(chest.activeInHierarchy);
