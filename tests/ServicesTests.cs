@@ -248,7 +248,7 @@ public class ServicesTests : InGameTest
             {
                 Game.social.PostHighScore(score);
             }
-            Game.social.GetHighScores();
+            Input("HUD/Menu/Main/Leaderboard Click");
         });
         Assert.Contains("leaderboard YOUR_LEADERBOARD_ID: 700, 650" + Environment.NewLine, board);
     }
