@@ -36,11 +36,6 @@ public class ServicesTests : InGameTest
         get { return (long)Helpers.GetTimeStamp(); }
     }
 
-    static byte[] Png(int width, int height)
-    {
-        return new Texture2D(width, height).EncodeToPNG();
-    }
-
     static int PngWidth(byte[] png)
     {
         return png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19];
