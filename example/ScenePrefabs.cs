@@ -86,7 +86,7 @@ public static partial class Scene
         Set(relay, "collider", reach);
 
         Set(player, "nameTag", Obj(go.transform, "NameTag", typeof(TextMesh)).GetComponent<TextMesh>());
-        Set(player, "ressurectObject", Obj(go.transform, "Resurrect", typeof(SpriteRenderer)));
+        Set(player, "ressurectObject", Thing(go.transform, "Resurrect", Vector2.zero, Definitions.kInteractableLayer, Vector2.one, true, typeof(ResurrectObject)));
         Set(player, "emote", Part(go.transform, "Emote"));
         return go;
     }
