@@ -201,6 +201,7 @@ public static class Catalogue
 
         Slime = Unit(200001, "Slime", 10, 3, Sfx.loot, Coin, 0, 1, Apple, Wood);
         Boss = Unit(200002, "Boss", 200, 15, Sfx.bossEnd, Gem, 1, 2, Meat, CombineScroll, Armour, Hat, Shield, RegenRing, PoisonRing);
+        Boss.specialSkill = UnitStatus.Poison;
         PetUnit = Unit(200003, "PetUnit", 20, 0, Sfx.none, null, 0, 0);
         Units = ScriptableObject.CreateInstance<UnitsAssetList>();
         Units.units = new[] { Slime, Boss, PetUnit };

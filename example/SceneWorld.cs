@@ -71,7 +71,7 @@ public static partial class Scene
 
         SurvivalZoneController survival = (SurvivalZoneController)ZoneObject(root.transform, "Survival", typeof(SurvivalZoneController), Catalogue.Survival, -70f, 31f);
         survival.monsters = Catalogue.SurvivalMonsters;
-        survival.enemyPoints = new[] { Point(survival.transform, "Enemy0", 8f), Point(survival.transform, "Enemy1", 11f) };
+        survival.enemyPoints = new[] { Point(survival.transform, "Enemy0", 4f), Point(survival.transform, "Enemy1", 6f) };
         survival.enemyCount = 2;
 
         map.zones = new[] { forest, arena, survival };

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// An enemy driven by its UnitAsset: it takes hits until its hit points run out, then drops its
-/// loot and leaves the scene. Every client applies each hit; only the master drops loot and
-/// destroys the network object.
+/// An enemy driven by its UnitAsset: one that can attack chases the nearest live player in sight
+/// and strikes the local player while it touches him. It takes hits until its hit points run out,
+/// then drops its loot and leaves the scene. Every client applies each hit; only the master drops
+/// loot and destroys the network object.
 /// </summary>
 public class Unit : Photon.MonoBehaviour
 {
@@ -13,6 +14,9 @@ public class Unit : Photon.MonoBehaviour
 
     Transform myTransform;
     Rigidbody2D body;
+    PlayerController target;
+    float nextTargetCheck;
+    float nextAttack;
 
     void Awake()
     {
@@ -33,6 +37,65 @@ public class Unit : Photon.MonoBehaviour
         unitAsset = asset;
         hp = asset.maxHp;
         alive = true;
+    }
+
+    /// <summary>
+    /// The target is looked for again every recheckTarget seconds; only the master (or an offline
+    /// game) pushes the unit toward it, its horizontal speed kept within maxVelocity.
+    /// </summary>
+    void Update()
+    {
+        if (!alive || !unitAsset.canAttack)
+        {
+            return;
+        }
+        if (Time.time >= nextTargetCheck)
+        {
+            nextTargetCheck = Time.time + unitAsset.recheckTarget;
+            target = NearestPlayer();
+        }
+        if (target != null && !target.dead && body != null && PhotonNetwork.isMasterClient)
+        {
+            body.AddForce(new Vector2(target.Position.x < myTransform.position.x ? -unitAsset.moveSpeed : unitAsset.moveSpeed, 0));
+            Vector2 velocity = body.velocity;
+            velocity.x = Mathf.Clamp(velocity.x, -unitAsset.maxVelocity, unitAsset.maxVelocity);
+            body.velocity = velocity;
+        }
+    }
+
+    PlayerController NearestPlayer()
+    {
+        PlayerController nearest = null;
+        float nearestDistance = unitAsset.sightRange;
+        foreach (PlayerController player in GameController.instance.networkManager.players)
+        {
+            if (player != null && !player.dead)
+            {
+                float distance = ((Vector2)(player.Position - myTransform.position)).magnitude;
+                if (distance <= nearestDistance)
+                {
+                    nearest = player;
+                    nearestDistance = distance;
+                }
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>
+    /// Each client strikes only its own player, at most once every attackSpeed seconds.
+    /// </summary>
+    void OnCollisionStay2D(Collision2D col)
+    {
+        PlayerController player = GameController.instance.player;
+        if (alive && unitAsset.canAttack && Time.time >= nextAttack && player != null && !player.dead && col.gameObject == player.gameObject)
+        {
+            nextAttack = Time.time + unitAsset.attackSpeed;
+            if (!player.TakeDamage(unitAsset.damage) && unitAsset.specialSkill != UnitStatus.None)
+            {
+                player.AddStatus(unitAsset.specialSkill);
+            }
+        }
     }
 
     /// <summary>

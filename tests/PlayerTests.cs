@@ -200,62 +200,6 @@ public class PlayerTests : InGameTest
     }
 
     [Fact]
-    public void DefenceBlocksPartOfAHitButNeverAllOfIt()
-    {
-        StartSinglePlayer();
-        Random.InitState(7);
-        // Without defence a hit lands in full.
-        Player.TakeDamage(10);
-        Assert.Equal("90/100", Shown("HUD/InGame/Hp/Text"));
-
-        Wear(Catalogue.Armour, "Body");
-        Wear(Catalogue.Hat, "Helm");
-        Wear(Catalogue.Shield, "Shield");
-        Assert.Equal(6, Player.Stats.ExtraDefenseValue);
-        Assert.Equal("90/110", Shown("HUD/InGame/Hp/Text"));
-
-        List<int> taken = new List<int>();
-        for (int i = 0; i < 8; i++)
-        {
-            int before = Hp;
-            Player.TakeDamage(10);
-            taken.Add(before - Hp);
-        }
-        Assert.All(taken, t => Assert.InRange(t, 5, 10));
-        Assert.Contains(taken, t => t < 10);
-
-        for (int i = 0; i < 8; i++)
-        {
-            int before = Hp;
-            Player.TakeDamage(1);
-            Assert.Equal(before - 1, Hp);
-        }
-    }
-
-    [Fact]
-    public void PoisonBitesUntilItWearsOffAndTheRingWardsItOff()
-    {
-        StartSinglePlayer();
-        Player.AddStatus(UnitStatus.Poison);
-        Assert.True(Active("HUD/InGame/Status/Poison"));
-        Host.Run(4.1f);
-        Assert.Equal(98, Hp);
-        Assert.Equal("98/100", Shown("HUD/InGame/Hp/Text"));
-
-        Host.Run(6f);
-        Assert.False(Active("HUD/InGame/Status/Poison"));
-        Assert.Equal(96, Hp);
-        Host.Run(4f);
-        Assert.Equal(96, Hp);
-
-        Wear(Catalogue.PoisonRing, "Ring1");
-        Player.AddStatus(UnitStatus.Poison);
-        Assert.False(Active("HUD/InGame/Status/Poison"));
-        Host.Run(4.1f);
-        Assert.Equal(96, Hp);
-    }
-
-    [Fact]
     public void DeathEndsTheGameAndItsScreenLeadsBackToTheMenu()
     {
         StartSinglePlayer();

@@ -45,11 +45,8 @@ public class SurvivalTests : InGameTest
         Assert.Equal(before + Survival.enemyCount, Survival.GetComponentsInChildren<Unit>().Length);
         Assert.All(Survival.GetComponentsInChildren<Unit>(), u => Assert.Equal(Catalogue.Slime, u.unitAsset));
 
-        string board = StoreTests.Log(() =>
-        {
-            Input("HUD/InGame/Suicide Click");
-            Input("HUD/YesNo/Panel/Yes Click");
-        });
+        // Left alone, the wave chases him down.
+        string board = StoreTests.Log(() => Host.Run(40f));
         Assert.Contains("score 1 posted", board);
         Assert.Equal(-1, Game.CheckSavedZone());
     }

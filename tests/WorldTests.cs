@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -41,6 +42,22 @@ public class WorldTests : InGameTest
     static void WalkUpTo(Component thing)
     {
         WalkTo(thing.transform.position.x - 1f);
+    }
+
+    // Runs the game for a while and lists each blow the player takes, in order.
+    static List<int> Blows(float seconds)
+    {
+        List<int> blows = new List<int>();
+        for (float t = 0f; t < seconds; t += Host.FrameTime)
+        {
+            int before = Hp;
+            Host.Frame();
+            if (Hp < before)
+            {
+                blows.Add(before - Hp);
+            }
+        }
+        return blows;
     }
 
     static void EnterArena()
@@ -161,6 +178,52 @@ public class WorldTests : InGameTest
     }
 
     [Fact]
+    public void ASlimeHeWalksUpToStrikesOnceASecondAndArmourSoftensItsBlows()
+    {
+        Random.InitState(7);
+        StartSinglePlayer();
+        Forest.enemyCount = 1;
+        EnterForest();
+        WalkUpTo(Enemies(Forest)[0]);
+        // Without defence each blow lands in full.
+        Assert.Single(Blows(1.2f));
+        Assert.Equal(new[] { 3, 3, 3 }, Blows(3.2f));
+
+        Wear(Catalogue.Armour, "Body");
+        Wear(Catalogue.Hat, "Helm");
+        Wear(Catalogue.Shield, "Shield");
+        List<int> blows = Blows(8.2f);
+        Assert.Equal(8, blows.Count);
+        Assert.All(blows, b => Assert.InRange(b, 1, 3));
+        Assert.Contains(blows, b => b < 3);
+    }
+
+    [Fact]
+    public void TheBossPoisonsUntilItWearsOffAndThePoisonRingWardsItOff()
+    {
+        StartSinglePlayer();
+        EnterForest();
+        Unit boss = Enemies(Forest)[0];
+        boss.Init(Catalogue.Boss);
+        Vector3 away = Player.Position + new Vector3(8f, 0f, 0f);
+        MoveTo(boss, Player.Position);
+        MoveTo(boss, away);
+        Assert.Equal(100 - Catalogue.Boss.damage, Hp);
+        Assert.True(Active("HUD/InGame/Status/Poison"));
+        Assert.Equal(2, Blows(4.1f).Count);
+
+        Host.Run(6f);
+        Assert.False(Active("HUD/InGame/Status/Poison"));
+        Assert.Empty(Blows(4f));
+
+        Wear(Catalogue.PoisonRing, "Ring1");
+        MoveTo(boss, Player.Position);
+        MoveTo(boss, away);
+        Assert.False(Active("HUD/InGame/Status/Poison"));
+        Assert.Empty(Blows(4.1f));
+    }
+
+    [Fact]
     public void PlacedSpikeTrapHurtsEnemiesUntilItWearsOut()
     {
         StartSinglePlayer();
@@ -253,6 +316,8 @@ public class WorldTests : InGameTest
         Assert.Equal(Arena.entry.position, Player.Position);
         // Started: its gate closes so it cannot start twice.
         Assert.False(Arena.GetComponent<Collider2D>().enabled);
+        // He waits out of the monsters' sight, or they would chase him down.
+        WalkTo(Arena.entry.position.x - 2f);
         Host.Run(6f);
         Assert.NotEmpty(Enemies(Arena));
         Assert.DoesNotContain(Enemies(Arena), u => u.unitAsset == Catalogue.Boss);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (the Unity engine): 2D colliders with trigger contacts, and rigid bodies that fall and follow their velocity.
+// Stand-in for UnityEngine (the Unity engine): 2D colliders with trigger and collision contacts, and rigid bodies that fall and follow their velocity.
 using System;
 using System.Collections.Generic;
 
@@ -13,29 +13,35 @@ namespace UnityEngine
 
         internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
 
-        // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap.
+        // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap. Two
+        // solid colliders that overlap, one of them with a body, get OnCollisionStay2D every frame (they are not pushed apart).
         internal static void StepContacts()
         {
             var colliders = new List<Collider2D>();
             var roots = new List<Transform>();
+            var bodies = new List<bool>();
             foreach (GameObject go in Host.s_All)
                 foreach (Component c in go.m_Components)
                     if (c.m_Live && c is Collider2D col)
                     {
                         colliders.Add(col);
                         roots.Add(go.transform.root);
+                        bodies.Add(go.GetComponent<Rigidbody2D>() != null);
                     }
             var now = new HashSet<(Collider2D, Collider2D)>();
+            var touching = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 Collider2D a = colliders[i];
-                if (!a.isTrigger)
-                    continue;
                 for (int j = 0; j < colliders.Count; j++)
                 {
                     Collider2D b = colliders[j];
-                    if (j != i && !(j < i && b.isTrigger) && !ReferenceEquals(roots[i], roots[j]) && Overlap(a, b))
+                    if (j == i || ReferenceEquals(roots[i], roots[j]))
+                        continue;
+                    if (a.isTrigger && !(j < i && b.isTrigger) && Overlap(a, b))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
+                    else if (j > i && !a.isTrigger && !b.isTrigger && (bodies[i] || bodies[j]) && Overlap(a, b))
+                        touching.Add((a, b));
                 }
             }
             HashSet<(Collider2D, Collider2D)> before = s_Overlaps;
@@ -52,9 +58,14 @@ namespace UnityEngine
                     Tell(a, "OnTriggerEnter2D", b);
                     Tell(b, "OnTriggerEnter2D", a);
                 }
+            foreach ((Collider2D a, Collider2D b) in touching)
+            {
+                Tell(a, "OnCollisionStay2D", new Collision2D { collider = b });
+                Tell(b, "OnCollisionStay2D", new Collision2D { collider = a });
+            }
         }
 
-        static void Tell(Collider2D self, string message, Collider2D other)
+        static void Tell(Collider2D self, string message, object other)
         {
             foreach (Component c in self.gameObject.m_Components.ToArray())
                 if (c is MonoBehaviour)
@@ -90,6 +101,12 @@ namespace UnityEngine
             }
             return false;
         }
+    }
+
+    public class Collision2D
+    {
+        public Collider2D collider;
+        public GameObject gameObject { get { return collider.gameObject; } }
     }
 
     public class BoxCollider2D : Collider2D
