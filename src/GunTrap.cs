@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Turret trap: every enemy entering its range is fired at while it has ammo, and ammo is loaded
-/// by hitting it with its item's trapInteractItem.
+/// Turret trap: every enemy in its range is fired at while it has ammo, and ammo is loaded by
+/// hitting it with its item's trapInteractItem.
 /// </summary>
 public class GunTrap : Trap
 {
@@ -79,6 +79,15 @@ public class GunTrap : Trap
         {
             ammoText.text = ammo.ToString();
         }
+    }
+
+    /// <summary>
+    /// Sent every physics step while an enemy stays in range, so that a turret firing in rounds
+    /// (HousingMissle) has it reported again for each round.
+    /// </summary>
+    void OnTriggerStay2D(Collider2D col)
+    {
+        OnTriggerEnter2D(col);
     }
 
     protected override void OnTriggerEnter2D(Collider2D col)

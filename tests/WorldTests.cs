@@ -284,25 +284,28 @@ public class WorldTests : InGameTest
     }
 
     [Fact]
-    public void MissileTurretFiresAtAReportedEnemyAndSpendsAmmo()
+    public void MissileTurretFiresEachRoundAtEnemiesInRangeWhileItHasAmmo()
     {
         StartSinglePlayer();
+        Forest.enemyCount = 3;
         EnterForest();
         Place(Catalogue.MissileTurret);
         HousingMissle turret = Placed<HousingMissle>(Catalogue.MissileTurret);
         Assert.Equal("0", turret.ammoText.text);
 
-        // A missile swung at the turret loads it.
-        Hold(Give(Catalogue.Missile, 2));
+        // Each missile swung at the turret loads it.
+        Hold(Give(Catalogue.Missile, 3));
         Swing();
-        Assert.Equal(1, turret.ammo);
+        Swing();
         Assert.Equal(1, Count(Catalogue.Missile));
 
-        // The slimes in its range were reported; at its next tick it fires at one.
-        Host.Run(4f);
+        // He steps back out of the slimes' sight; they stay in its range, and each round it fires at one.
+        WalkTo(Forest.entry.position.x - 3f);
+        Host.Run(4.5f);
         Assert.Equal(0, turret.ammo);
         Assert.Equal("0", turret.ammoText.text);
         Assert.Single(Enemies(Forest), u => u.alive);
+        // Empty, it fires no more.
         Host.Run(4f);
         Assert.Single(Enemies(Forest), u => u.alive);
     }

@@ -13,7 +13,8 @@ namespace UnityEngine
 
         internal Vector2 Center { get { return (Vector2)transform.position + offset; } }
 
-        // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap. Two
+        // After Update: pairs of live colliders under different roots, at least one a trigger, whose shapes overlap, get
+        // OnTriggerEnter2D when the overlap begins, OnTriggerStay2D every frame it lasts and OnTriggerExit2D when it ends. Two
         // solid colliders that overlap, one of them with a body, get OnCollisionStay2D every frame (they are not pushed apart).
         internal static void StepContacts()
         {
@@ -58,6 +59,11 @@ namespace UnityEngine
                     Tell(a, "OnTriggerEnter2D", b);
                     Tell(b, "OnTriggerEnter2D", a);
                 }
+            foreach ((Collider2D a, Collider2D b) in now)
+            {
+                Tell(a, "OnTriggerStay2D", b);
+                Tell(b, "OnTriggerStay2D", a);
+            }
             foreach ((Collider2D a, Collider2D b) in touching)
             {
                 Tell(a, "OnCollisionStay2D", new Collision2D { collider = b });
