@@ -101,6 +101,7 @@ public static partial class Scene
         }
         Button(hud.uiIap.panel.transform, "Close", hud.uiIap.Hide);
         Button(g, "GemShop", hud.uiIap.Show);
+        Button(g, "AdForCoins", () => AdManager.instance.ShowAdForCoins());
 
         hud.salePromo = Add<SalePromo>(g, "SalePromo");
         hud.salePromo.text = Tmp(hud.salePromo.transform, "Text");
@@ -171,7 +172,9 @@ public static partial class Scene
             Controls.Click(slot.gameObject, slot.Select);
         }
         Controls.Click(Button(main, "AdForGems", false), () => Gc.adPromo.WatchAdForGems());
-        Controls.Click(Button(main, "Restore", false), () => Gc.pppp.RestorePurchases());
+        Button(main, "Restore", () => Gc.pppp.RestorePurchases());
+        Button(main, "Update", () => Gc.UpdateNow());
+        Button(main, "SigninGoogle", () => Gc.social.SigninGoogle());
         Button(main, "Sound", () => Gc.sound.ToggleSound());
         Button(main, "Music", () => Gc.sound.ToggleMusic());
         Button(main, "Rate", () => Gc.Rate());
