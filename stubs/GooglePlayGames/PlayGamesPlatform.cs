@@ -1,6 +1,9 @@
-// Stand-in for Google Play Games (GooglePlayGames): a local player signed in at once; scores and achievements kept in memory and printed.
+// Stand-in for Google Play Games (GooglePlayGames): a local player signed in at once; scores kept in a file a board under the
+// save folder, achievements in memory, both printed.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
@@ -12,7 +15,6 @@ namespace GooglePlayGames
         static PlayGamesPlatform instance;
 
         readonly PlayGamesClientConfiguration configuration;
-        readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
         readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
         readonly ISavedGameClient savedGames;
         bool signedIn;
@@ -84,12 +86,7 @@ namespace GooglePlayGames
         {
             if (signedIn)
             {
-                List<long> list;
-                if (!scores.TryGetValue(board, out list))
-                {
-                    scores[board] = list = new List<long>();
-                }
-                list.Add(score);
+                File.AppendAllText(ScoreFile(board), score + "\n");
                 Console.WriteLine("PlayGames: score " + score + " posted to " + board);
             }
             if (callback != null) callback(signedIn);
@@ -107,11 +104,18 @@ namespace GooglePlayGames
             if (callback != null) callback(signedIn);
         }
 
+        // Posted scores outlive the instance, which every scene load replaces, as the saved games do.
+        static string ScoreFile(string board)
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "playgames-scores");
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, board + ".txt");
+        }
+
         public void ShowLeaderboardUI(string leaderboardId)
         {
-            List<long> list;
-            scores.TryGetValue(leaderboardId, out list);
-            List<long> best = list == null ? new List<long>() : new List<long>(list);
+            string file = ScoreFile(leaderboardId);
+            List<long> best = File.Exists(file) ? File.ReadAllLines(file).Select(long.Parse).ToList() : new List<long>();
             best.Sort((a, b) => b.CompareTo(a));
             Console.WriteLine("PlayGames: leaderboard " + leaderboardId + (best.Count == 0 ? " (no scores)" : ": " + string.Join(", ", best)));
         }
