@@ -16,7 +16,7 @@ public static class Catalogue
     public static ReceipesAssetList Recipes, WorkbenchRecipes;
     public static CombineRecipeList Combines;
     public static CharacterRaceAsset Human, Elf;
-    public static QuestAsset FirstQuest, SecondQuest;
+    public static QuestAsset FirstQuest, SecondQuest, ThirdQuest;
     public static UnitAsset Slime, Boss, PetUnit;
     public static UnitAssetList ForestEnemies, ArenaEnemies;
     public static ZoneAsset Forest, Arena, Survival;
@@ -150,7 +150,7 @@ public static class Catalogue
         {
             gear.chance = 20;
         }
-        ChestDrops = Load<DropAssetList>("ChestDrops", d => d.items = new[] { Coin, Apple, CombineScroll, ComboBook });
+        ChestDrops = Load<DropAssetList>("ChestDrops", d => d.items = new[] { Coin, Apple, CombineScroll, ComboBook, CharacterCard });
         Tree = Node(100026, "Tree", ItemType.Axe, 4, 1, 2, TreeDrops);
         Tree.canFlip = true;
         Rock = Node(100027, "Rock", ItemType.PickAxe, 6, 1, 3, RockDrops);
@@ -194,7 +194,9 @@ public static class Catalogue
         Human = Race("Human", 0, 100, 20, 50, Sword, Axe, Pickaxe, Apple);
         CharacterCard.character = Elf;
 
-        SecondQuest = Quest(302, "SecondQuest", Stone, 2, Gem, 5, null,
+        ThirdQuest = Quest(303, "ThirdQuest", Apple, 2, PetItem, 1, null,
+            new[] { "The forest's apples feed its creatures.", "Bring me 2 Apples." }, new[] { "This little one will follow you." });
+        SecondQuest = Quest(302, "SecondQuest", Stone, 2, Gem, 5, ThirdQuest,
             new[] { "The forest rocks hold good stone.", "Bring me 2 Stone." }, new[] { "Fine stone! Take these gems." });
         FirstQuest = Quest(301, "FirstQuest", Wood, 3, Coin, 10, SecondQuest,
             new[] { "Welcome, traveller.", "Cut 3 Wood in the forest and bring it to me." }, new[] { "Thank you! Here are some coins." });
@@ -218,7 +220,7 @@ public static class Catalogue
         Survival = Zone(2, "Survival");
         Survival.survival = true;
         SurvivalMonsters = ScriptableObject.CreateInstance<SurvivalMonsterAssetList>();
-        SurvivalMonsters.dayMonsters = new[] { ForestEnemies, ArenaEnemies };
+        SurvivalMonsters.dayMonsters = new[] { ForestEnemies, Load<UnitAssetList>("SurvivalDay2", l => { l.unit = new[] { Slime, Boss }; l.boss = new UnitAsset[0]; }) };
     }
 
     static ItemAsset Item(int id, string name, ItemType type, int stack, int sellPrice)
