@@ -263,4 +263,28 @@ public class PlayerTests : InGameTest
         Input("HUD/Menu/Ready/Singleplayer Click");
         Assert.Equal(3, Count(Catalogue.Wood));
     }
+
+    [Fact]
+    public void APetItemSwungSummonsItsPetBesideHim()
+    {
+        StartSinglePlayer();
+        Hold(Give(Catalogue.PetItem));
+        Swing();
+        Pet pet = Object.FindObjectOfType<Pet>();
+        Assert.True(pet.alive);
+        Assert.Equal(Player.Position, pet.transform.position);
+    }
+
+    [Fact]
+    public void ALootedCharacterCardUnlocksItsRaceForNewCharacters()
+    {
+        StartSinglePlayer();
+        Give(Catalogue.CharacterCard);
+        Assert.Equal("CharacterCard unlocked!", Shown("HUD/Message/Panel/Text"));
+
+        Launch();
+        Input("HUD/Menu/Main/Slot1 Click");
+        Input("HUD/CharacterCreate/Race/Next Click");
+        Assert.False(Active("HUD/CharacterCreate/Race/Buy"));
+    }
 }

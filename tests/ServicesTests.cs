@@ -167,6 +167,23 @@ public class ServicesTests : InGameTest
     }
 
     [Fact]
+    public void TheInGameVideoForCoinsPlaysAndCountsTheView()
+    {
+        CreateCharacter(0, "Alice");
+        Input("HUD/Menu/Ready/Singleplayer Click");
+        Input("HUD/InGame/AdForCoins Click");
+        Host.Run(0.2f);
+        Assert.Equal(1, AdManager.instance.ViewCount);
+    }
+
+    [Fact]
+    public void TheMenusUpdateButtonOpensThisPlatformsStorePage()
+    {
+        string log = StoreTests.Log(() => Input("HUD/Menu/Main/Update Click"));
+        Assert.Contains("OpenURL: ms-windows-store://pdp/?ProductId=9nblggh4nth7", log);
+    }
+
+    [Fact]
     public void AClockDaysOffTheServerTimeBlocksTheAdChestAndAds()
     {
         // The last chest was opened two hours ago: the next one is due.
@@ -235,7 +252,7 @@ public class ServicesTests : InGameTest
     }
 
     [Fact]
-    public void HighScoresOver700AreNotPosted()
+    public void HighScoresOver700AreNotPostedAndTheBoardKeepsTheRestAcrossARelaunch()
     {
         string board = StoreTests.Log(() =>
         {
@@ -245,6 +262,11 @@ public class ServicesTests : InGameTest
             }
             Input("HUD/Menu/Main/Leaderboard Click");
         });
+        Assert.Contains("leaderboard YOUR_LEADERBOARD_ID: 700, 650" + Environment.NewLine, board);
+
+        // The board keeps them across a relaunch.
+        Launch();
+        board = StoreTests.Log(() => Input("HUD/Menu/Main/Leaderboard Click"));
         Assert.Contains("leaderboard YOUR_LEADERBOARD_ID: 700, 650" + Environment.NewLine, board);
     }
 
