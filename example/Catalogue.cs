@@ -145,8 +145,8 @@ public static class Catalogue
 
         TreeDrops = Load<DropAssetList>("TreeDrops", d => d.items = new[] { Wood, Apple });
         RockDrops = Load<DropAssetList>("RockDrops", d => d.items = new[] { Stone });
-        // Gear and the combo book are loot (the boss's drops, the ad chest's); each needs a chance, or its rarity weighs 2000.
-        foreach (ItemAsset gear in new[] { Armour, Hat, Shield, RegenRing, PoisonRing, ComboBook })
+        // Gear, the combo book and the card are loot (the boss's drops, the ad chest's); each needs a chance, or its rarity weighs 2000.
+        foreach (ItemAsset gear in new[] { Armour, Hat, Shield, RegenRing, PoisonRing, ComboBook, CharacterCard })
         {
             gear.chance = 20;
         }

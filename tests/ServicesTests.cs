@@ -150,6 +150,7 @@ public class ServicesTests : InGameTest
         ES2.Save(Helpers.GetTimeStamp() - 7200, Definitions.m_CharacterSavePath + "&tag=adChest");
         Launch();
         CreateCharacter(0, "Alice");
+        UnityEngine.Random.InitState(6);
         Input("HUD/Menu/Ready/Singleplayer Click");
 
         Assert.False(Game.goods.timeCheat);
@@ -164,6 +165,14 @@ public class ServicesTests : InGameTest
         Assert.Equal(1, AdManager.instance.ViewCount);
         Assert.False(chest.activeInHierarchy);
         Assert.True(ES2.Load<double>(Definitions.m_CharacterSavePath + "&tag=adChest") > Now - 60);
+
+        // With this seed its loot is the combo book and the card, which weigh alike; he walks over it to take it.
+        Host.Run(1.5f);
+        float spot = Player.Position.x;
+        WalkTo(spot - 3f);
+        WalkTo(spot + 3f);
+        Assert.Equal(1, Count(Catalogue.ComboBook));
+        Assert.Equal(1, Count(Catalogue.CharacterCard));
     }
 
     [Fact]
