@@ -133,7 +133,7 @@ public static partial class Scene
 
         foreach (ItemAsset node in new[] { Catalogue.Tree, Catalogue.Rock })
         {
-            GameObject go = Thing(p, node.name, Vector2.zero, 0, Vector2.one, false, typeof(Resource));
+            GameObject go = Thing(p, node.name, Vector2.zero, 0, Vector2.one, true, typeof(Resource));
             go.GetComponent<Resource>().itemAsset = node;
             node.prefab = go;
         }

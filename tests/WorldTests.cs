@@ -126,6 +126,33 @@ public class WorldTests : InGameTest
     }
 
     [Fact]
+    public void StoneThrownOverTheStandingTreeLandsOnTheGroundWithinReach()
+    {
+        Random.InitState(8);
+        StartSinglePlayer();
+        EnterForest();
+        Resource rock = Node(Catalogue.Rock), tree = Node(Catalogue.Tree);
+        // He mines the rock from its right, facing it; with this seed a stone flies left over the tree.
+        WalkTo(rock.transform.position.x + 1.5f);
+        WalkTo(rock.transform.position.x + 1f);
+        Hold(2);
+        for (int i = 0; i < 3; i++)
+        {
+            Swing();
+        }
+        Host.Run(2f);
+        Assert.False(rock.gameObject.activeSelf);
+        Assert.True(tree.gameObject.activeSelf);
+
+        ItemDrop[] drops = Object.FindObjectsOfType<ItemDrop>().Where(d => d.gameObject.activeSelf).ToArray();
+        Assert.Contains(drops, d => System.Math.Abs(d.transform.position.x - tree.transform.position.x) < 1f);
+        int stones = Count(Catalogue.Stone);
+        WalkTo(rock.transform.position.x + 3f);
+        WalkTo(tree.transform.position.x - 2f);
+        Assert.Equal(drops.Length, Count(Catalogue.Stone) - stones);
+    }
+
+    [Fact]
     public void HarvestWantsTheNodesToolAtItsLevel()
     {
         StartSinglePlayer();
