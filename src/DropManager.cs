@@ -77,11 +77,11 @@ public class DropManager : Photon.MonoBehaviour {
         {
             if (PhotonNetwork.isMasterClient)
             {
-                RPCPlaceItem(pos, item.id, zone, left);
+                RPCPlaceItem(pos, item.id, zone, left, loadHP, loadAmmo);
             }
             else
             {
-                photonView.RPC("RPCPlaceItem", PhotonTargets.MasterClient, pos, item.id, zone, left);
+                photonView.RPC("RPCPlaceItem", PhotonTargets.MasterClient, pos, item.id, zone, left, loadHP, loadAmmo);
             }
         }
     }
@@ -100,9 +100,9 @@ public class DropManager : Photon.MonoBehaviour {
     }
 
     [PunRPC]
-    void RPCPlaceItem(Vector3 pos, int itemId, int zone, bool left)
+    void RPCPlaceItem(Vector3 pos, int itemId, int zone, bool left, int loadHp, int loadAmmo)
     {
-        zoneData[0] = GameController.instance.map.myCurrentZone;
+        zoneData[0] = zone;
         zoneData[1] = left;
 
         ItemAsset item = GameController.instance.itemList.Item(itemId);
@@ -111,6 +111,10 @@ public class DropManager : Photon.MonoBehaviour {
         trap.transform.position = pos;
         Trap t = trap.GetComponent<Trap>();
         t.Init(zone, left);
+        if (loadHp != -1)
+            t.LoadHP(loadHp);
+        if (loadAmmo != -1 && t is GunTrap)
+            ((GunTrap)t).LoadSaveAmmo(loadAmmo);
     }
 }
 

@@ -21,13 +21,18 @@ public class Trap : Objects
     {
         alive = true;
         sprite.color = Color.white;
-        currentHP = itemAsset.trapHP;
+        // Init, and LoadHP for a loaded trap, run before Start and have set the hit points already.
+        if (currentHP <= 0)
+        {
+            currentHP = itemAsset.trapHP;
+        }
 
         // instantiationData[0] holds the zone id given at network spawn, with -1 meaning the map
         // itself rather than a zone.
         if (photonView.instantiationData != null)
         {
             int zone = (int)photonView.instantiationData[0];
+            zoneId = zone;
             if (zone != -1)
             {
                 GameController.instance.map.Zone(zone).AddSpawned(this);
@@ -204,7 +209,7 @@ public class Trap : Objects
 
     protected virtual void OnTriggerEnter2D(Collider2D col)
     {
-        if (hasTrigger && col.gameObject.layer == Definitions.kEnemyLayer)
+        if (hasTrigger && alive && col.gameObject.layer == Definitions.kEnemyLayer)
         {
             Use(col.GetComponent<Unit>());
         }

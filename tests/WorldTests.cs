@@ -254,8 +254,8 @@ public class WorldTests : InGameTest
     public void PlacedSpikeTrapHurtsEnemiesUntilItWearsOut()
     {
         StartSinglePlayer();
-        // Three slimes this time: the trap lasts three uses.
-        Forest.enemyCount = 3;
+        // Four slimes this time: the trap lasts three uses, and the fourth comes while it fades.
+        Forest.enemyCount = 4;
         EnterForest();
         Place(Catalogue.SpikeTrap);
         Assert.Equal(0, Count(Catalogue.SpikeTrap));
@@ -263,13 +263,15 @@ public class WorldTests : InGameTest
         Assert.Equal(Catalogue.SpikeTrap.trapHP, trap.CurrentHP);
 
         Unit[] slimes = Enemies(Forest);
-        Assert.Equal(3, slimes.Length);
+        Assert.Equal(4, slimes.Length);
         MoveTo(slimes[0], trap.transform.position);
         Assert.False(slimes[0].alive);
         Assert.Equal(20, trap.CurrentHP);
         MoveTo(slimes[1], trap.transform.position);
         MoveTo(slimes[2], trap.transform.position);
         Assert.False(slimes[2].alive);
+        MoveTo(slimes[3], trap.transform.position);
+        Assert.True(slimes[3].alive);
         Host.Run(0.6f);
         Assert.False(trap.gameObject.activeSelf);
     }
