@@ -49,7 +49,7 @@ public class InventoryManager : MonoBehaviour {
     /// A value of -1 means no weapon is equipped from the inventory. Otherwise it is the hotkey
     /// index chosen in SelectSlot.
     /// </summary>
-    private int equippedWeaponSlot;
+    private int equippedWeaponSlot = -1;
     private WaitForSeconds waitSecond = new WaitForSeconds(1);
 
     private bool started;
@@ -596,7 +596,7 @@ public class InventoryManager : MonoBehaviour {
         // The item must be discardable. A listed undiscardable item, or a stack over its
         // stackSize, is refused, calls goods.ManWTF(), and in online mode saves and disconnects.
         // This path still returns true.
-        if (selectedSlotIndex >= 0 && selectedSlotIndex < inventory.Count && inventory[selectedSlotIndex].asset.discardable) {
+        if (selectedSlotIndex >= 0 && selectedSlotIndex < inventory.Count && inventory[selectedSlotIndex].asset != null && inventory[selectedSlotIndex].asset.discardable) {
             if (GameController.instance.undiscardlist.ContainsItem(inventory[selectedSlotIndex].asset) || inventory[selectedSlotIndex].Quantity > inventory[selectedSlotIndex].asset.stackSize) {
                 GameController.instance.hud.message.Show(Definitions.kCantDropText, true);
                 GameController.instance.goods.ManWTF();
@@ -874,7 +874,7 @@ public class InventoryManager : MonoBehaviour {
                 }
                 // Replacing the equipped weapon's slot with another item unequips it. The listed
                 // asset ids in slots 0 to 4 also call InventoryFucker().
-                if (hoveringOverSlotIndex == equippedWeaponSlot) {
+                else if (hoveringOverSlotIndex == equippedWeaponSlot) {
                     if (toAssetId == 1846034 || toAssetId == 1846035 || toAssetId == 1846036) {
                         if (hoveringOverSlotIndex <= 4) {
                             GameController.instance.InventoryFucker();
@@ -1077,7 +1077,10 @@ public class InventoryManager : MonoBehaviour {
                 // The price is sellPrice times the whole stack. For example, 12 items at 5 each
                 // sell for 60.
                 int sellPrice = (inventory[fromIndex].asset.sellPrice * quantity);
-                AddToInventory(GameController.instance.itemList.currency, sellPrice, false);
+                if (!AddToInventory(GameController.instance.itemList.currency, sellPrice, false)) {
+                    GameController.instance.hud.message.Show(Definitions.kInventoryFullText, true);
+                    return false;
+                }
                 ClearSlot(fromIndex);
                 GameController.instance.Save();
                 return true;

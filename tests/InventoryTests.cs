@@ -186,6 +186,12 @@ public class InventoryTests : ItemSceneTest
         Assert.Equal(Catalogue.Apple.id, Id(4));
         // Bag slots 0 to 4 are the hotkey bar too.
         Assert.Equal("19", Program.Find("HUD/InGame/Inventory/Hotkeys/Slot_3/Quantity").GetComponent<UnityEngine.UI.Text>().text);
+
+        // The weapon in hand, dragged onto another hotkey, stays in hand there.
+        Input("HUD/InGame/Inventory/Hotkeys/Slot_0 Down");
+        Drag(Slot(0), Slot(1));
+        Assert.Equal(Catalogue.Sword.id, Id(1));
+        Assert.Equal(Catalogue.Sword, Game.player.EquippedWeapon);
     }
 
     [Fact]
@@ -252,6 +258,14 @@ public class InventoryTests : ItemSceneTest
 
         Drag(Slot(4), "HUD/InGame/Inventory/Trash");
         Assert.Equal(-1, Id(4));
+
+        // With the bag full and no coin stack to take the price, the sale is refused and the stack kept.
+        Bag.RemoveItems(Catalogue.Coin.id, 12);
+        Bag.AddToInventory(Catalogue.Wood, 12);
+        AddUntilFull(Catalogue.Stone);
+        Drag(Slot(4), "HUD/InGame/SellScreen/Panel/SellBox");
+        Assert.Equal(Definitions.kInventoryFullText, Message);
+        Assert.Equal(12, Qty(4));
     }
 
     [Fact]
