@@ -58,9 +58,9 @@ public class ServerCheck : MonoBehaviour
 			// value stored in "dds", address, custom-log flag, Google-required flag.
 			string[] rows = hs_get.text.Split(","[0]);
 			TS = int.Parse(rows[0]);
-			SERVERVER = float.Parse(rows[1]);
+			SERVERVER = float.Parse(rows[1], System.Globalization.CultureInfo.InvariantCulture);
 			NEEDUPDATE = (int.Parse(rows[2]) == 1) ? true : false;
-			SERVERBUILDVER = float.Parse(rows[3]);
+			SERVERBUILDVER = float.Parse(rows[3], System.Globalization.CultureInfo.InvariantCulture);
 			UPDATED = true;
 			PlayerPrefs.SetInt("dds", int.Parse(rows[4]));
 			// The build version is saved only when an update is required, so it stays known across

@@ -143,8 +143,8 @@ public class SocialController : MonoBehaviour {
 	}
 
 	private void OnSavedGameDataUIDRead (SavedGameRequestStatus status, byte[] data) {
-		//as long as all goes well
-		if (status == SavedGameRequestStatus.Success) {
+		//as long as all goes well, and there is a save to restore
+		if (status == SavedGameRequestStatus.Success && data != null && data.Length > 0) {
 			// The cloud bytes replace the local character save before any reload, because every
 			// Load below reads from that file.
 			ES2.SaveRaw (data, Definitions.m_CharacterSavePath);

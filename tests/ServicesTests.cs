@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -69,7 +70,17 @@ public class ServicesTests : InGameTest
         WithoutServer();
         Assert.False(ServerCheck.UPDATED);
         long ts = Now;
-        ServerReplies(ts + ",1.5,1,2.25,7,127.0.0.1,0,0");
+        // On a device whose numbers take a decimal comma, the server's versions read the same.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            ServerReplies(ts + ",1.5,1,2.25,7,127.0.0.1,0,0");
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         Assert.True(ServerCheck.UPDATED);
         Assert.Equal(ts, ServerCheck.TS);
@@ -231,6 +242,11 @@ public class ServicesTests : InGameTest
         Assert.True(bag.HaveItems(Catalogue.Apple.id, 1));
         Assert.Equal(5, Game.goods.Gems);
         Assert.False(GameController.fingHacker);
+
+        // A uid with no cloud save yet leaves the local save as it is.
+        Game.social.LoadSaveFromUID("nobody");
+        Assert.True(bag.HaveItems(Catalogue.Apple.id, 1));
+        Assert.Equal(5, Game.goods.Gems);
 
         // A restored save that carries the cheat mark marks this session.
         ES2.Save<bool>(true, Definitions.m_CharacterSavePath + "&tag=confirmhack");
