@@ -220,6 +220,7 @@ public class PlayerController : MonoBehaviour
 
         if (photonView.isMine)
         {
+            Timing.KillCoroutines("regenStamina");
             Timing.RunCoroutine(_RegenStamina(5), "regenStamina");
 
             GameController.instance.myTradeNode.SetName();

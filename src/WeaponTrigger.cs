@@ -45,7 +45,7 @@ public class WeaponTrigger : MonoBehaviour {
 			if (real) {
 				if (weapon != null) {
 					if (weapon.ammo != null) {
-						if (player.UseMp(weapon.mpUse) && ConsumeAmmo()) {
+						if (player.Stats.currentMP >= weapon.mpUse && ConsumeAmmo() && player.UseMp(weapon.mpUse)) {
 							if (weapon.castMagic > 0) {
 								CastMagic();
 							} else {
