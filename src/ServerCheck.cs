@@ -32,11 +32,12 @@ public class ServerCheck : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Keeps retrying every 120 s until an answer comes; each retry appends the platform and
-	/// version again, so the URL grows with every attempt.
+	/// Keeps retrying every 120 s until an answer comes; each attempt adds the platform and
+	/// version to the base url.
 	/// </summary>
 	IEnumerator Check()
 	{
+		string url = this.url;
 		if (Application.platform != RuntimePlatform.Android) {
 			url += "&plf=ios";
 		}	else {
@@ -50,7 +51,7 @@ public class ServerCheck : MonoBehaviour
 		if (hs_get.error != null) {
 			yield return retry;
 			StartCoroutine(Check());
-		}	else if ((hs_get.text.Length <= 0) || (hs_get.text == string.Empty)) {
+		}	else if ((hs_get.text.Length <= 0) || (hs_get.text == string.Empty) || hs_get.text.Split(","[0]).Length < 8) {
 			yield return retry;
 			StartCoroutine(Check());
 		}	else {
@@ -72,6 +73,7 @@ public class ServerCheck : MonoBehaviour
 			CUSTOMLOG = (int.Parse(rows[6]) == 1) ? true : false;
 			GOOGLEREQUIRED = (int.Parse(rows[7]) == 1) ? true : false;
 		}
+		hs_get.Dispose();
 	}
 
 }

@@ -254,6 +254,7 @@ public class TradeNode : Objects {
 			}
 			yield return null;
 		}
+		hs_get.Dispose();
 	}
 
 	public void LoadItem(int id, int qty, int cost, bool rpc = true) {
