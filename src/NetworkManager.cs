@@ -22,6 +22,7 @@ public class NetworkManager : Photon.PunBehaviour
     private bool needSync;
     private string friendGame;
     public static bool resumeWipe = false;
+    private Coroutine wipeClear;
 
     void Awake()
     {
@@ -631,8 +632,11 @@ public class NetworkManager : Photon.PunBehaviour
         {
             if (!PhotonNetwork.offlineMode && PhotonNetwork.isMasterClient == true)
             {
-                StopCoroutine(_WipeClear());
-                StartCoroutine(_WipeClear());
+                if (wipeClear != null)
+                {
+                    StopCoroutine(wipeClear);
+                }
+                wipeClear = StartCoroutine(_WipeClear());
             }
         }
     }

@@ -106,6 +106,10 @@ public class Trap : Objects
             // Each use wears the trap down by trapLifePerUse, so a trap with 10 HP and 2 per use
             // triggers five times.
             currentHP -= itemAsset.trapLifePerUse;
+            if (!PhotonNetwork.offlineMode)
+            {
+                photonView.RPC("RpcTakeHit", PhotonTargets.Others, itemAsset.trapLifePerUse);
+            }
 
             GameController.instance.sound.PlaySfx(itemAsset.hitSound);
 
