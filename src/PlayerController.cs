@@ -739,7 +739,7 @@ public class PlayerController : MonoBehaviour
             {
                 yield return Timing.WaitForSeconds(1);
             }
-            yield return Timing.WaitForSeconds(2.5f);
+            yield return Timing.WaitForSeconds(wait);
             if (!dead)
             {
                 AddStamina(1);
@@ -1563,6 +1563,8 @@ public class PlayerController : MonoBehaviour
             int armor = (int)photonView.owner.customProperties["body"];
             if(armor == 0) {
                 armSprites[0].sprite = heroBase.armSprite;
+            } else {
+                armSprites[0].sprite = GameController.instance.itemList.Item(armor).ArmSprite;
             }
         }
         else

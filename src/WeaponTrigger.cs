@@ -113,6 +113,8 @@ public class WeaponTrigger : MonoBehaviour {
 		} else {
 			baseTrans = Vector2.zero;
 			baseTransFlip = Vector2.zero;
+			baseCol = Vector2.zero;
+			baseColFlip = Vector2.zero;
 			Direction();
 		}
 	}
