@@ -51,7 +51,8 @@ public class BackgroundController : MonoBehaviour {
 	public void Day () {
 		for (int i = 0; i < backgrounds.Length; i++) {
 			// Day goes back to the Awake colours in 0.5 seconds, faster than the 1.5 seconds of
-			// the other tints.
+			// the other tints, so a tint still running is stopped first.
+			backgrounds[i].DOKill();
 			backgrounds[i].DOColor(originalColor[i], 0.5f);
 		}
 	}

@@ -447,7 +447,7 @@ public class CombineController : MonoBehaviour
         canCombine = false;
         if (recipe != null)
         {
-            bool success = (SuccessRate(true) > Random.Range(0, 101));
+            bool success = (SuccessRate(true) > Random.Range(0, 100));
             if (GameController.fingHacker)
             {
                 success = Random.Range(0, 100) < 1;

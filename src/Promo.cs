@@ -70,6 +70,9 @@ public class Promo : MonoBehaviour
 		var texture = new Texture2D((int)image.GetComponent<RectTransform>().rect.width, (int)image.GetComponent<RectTransform>().rect.height);
 		WWW www = new WWW(promoimageurl);
 		yield return www;
+		if (www.error != null) {
+			yield break;
+		}
 		www.LoadImageIntoTexture(texture);
 		var sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), new Vector2());
 		image.sprite = sprite;

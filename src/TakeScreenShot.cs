@@ -87,6 +87,7 @@ public class TakeScreenShot : MonoBehaviour
 		screenTexture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
 		screenTexture.Apply();
 		var resized = ScaleTexture(screenTexture, width, height);
+		Destroy(screenTexture);
 		imageData = resized.EncodeToPNG();
 
 		RenderTexture.active = null;
