@@ -61,7 +61,7 @@ public class FriendsController : MonoBehaviour
 	public void Clear()
 	{
 		GameController.instance.sound.PlayClick();
-		GameController.instance.hud.yesNoPrompt.ShowPrompt(GameController.instance.lang.Translate("Clear friends list?"), DeleteFriendsList, GameController.instance.lang.Translate("Yes"), null, GameController.instance.lang.Translate("No"));
+		GameController.instance.hud.yesNoPrompt.ShowPrompt(GameController.instance.lang.Translate("Clear friends list?"), DeleteFriendsList, GameController.instance.lang.Translate(Definitions.kYes), null, GameController.instance.lang.Translate(Definitions.kNo));
 	}
 
 	void DeleteFriendsList()

@@ -512,7 +512,7 @@ public class GameController : MonoBehaviour {
 
 		// A myCurrentZone of -1 means not in a zone, and in that case no prompt is shown.
 		if (map.myCurrentZone != -1)
-			hud.yesNoPrompt.ShowPrompt(instance.lang.Translate("Suicide?"), player.Suicide, instance.lang.Translate("Yes"), null, instance.lang.Translate("No"));
+			hud.yesNoPrompt.ShowPrompt(instance.lang.Translate("Suicide?"), player.Suicide, instance.lang.Translate(Definitions.kYes), null, instance.lang.Translate(Definitions.kNo));
 
 	}
 

@@ -96,7 +96,7 @@ public class HudController : MonoBehaviour
     public void ShowQuit()
     {
         LanguageController lang = GameController.instance.lang;
-        yesNoPrompt.ShowPrompt(lang.Translate("Quit?"), GameController.instance.Quit, lang.Translate("Yes"), null, lang.Translate("No"));
+        yesNoPrompt.ShowPrompt(lang.Translate("Quit?"), GameController.instance.Quit, lang.Translate(Definitions.kYes), null, lang.Translate(Definitions.kNo));
     }
 
     public void ShowDisconnectButton(bool show)

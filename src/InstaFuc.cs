@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Anything entering this trigger on the player layer or layer 28 is hit for 999.
+/// Anything entering this trigger on the player layer or the kBlockTrap layer is hit for 999.
 /// </summary>
 public class InstaFuc : MonoBehaviour
 {
@@ -12,7 +12,7 @@ public class InstaFuc : MonoBehaviour
             PlayerController player = col.GetComponent<PlayerController>();
             player.TakeDamage(999);
         }
-        else if (col.gameObject.layer == 28)
+        else if (col.gameObject.layer == Definitions.kBlockTrap)
         {
             Trap trap = col.GetComponent<Trap>();
             if (trap != null)

@@ -291,7 +291,7 @@ public class PlayerController : MonoBehaviour
 
                 if (!PhotonNetwork.offlineMode)
                 {
-                    photonView.RPC("RPCBoolAnim", PhotonTargets.Others, true, "Moving");
+                    photonView.RPC("RPCBoolAnim", PhotonTargets.Others, true, Definitions.anim_Move);
                 }
             }
         }
@@ -332,7 +332,7 @@ public class PlayerController : MonoBehaviour
 
                 if (!PhotonNetwork.offlineMode)
                 {
-                    photonView.RPC("RPCFloatAnim", PhotonTargets.Others, 0f, "Direction");
+                    photonView.RPC("RPCFloatAnim", PhotonTargets.Others, 0f, Definitions.anim_Direction);
                 }
             }
             weaponTrigger.Direction();
@@ -350,7 +350,7 @@ public class PlayerController : MonoBehaviour
 
                 if (!PhotonNetwork.offlineMode)
                 {
-                    photonView.RPC("RPCFloatAnim", PhotonTargets.Others, 1f, "Direction");
+                    photonView.RPC("RPCFloatAnim", PhotonTargets.Others, 1f, Definitions.anim_Direction);
                 }
             }
             weaponTrigger.Direction();
@@ -368,7 +368,7 @@ public class PlayerController : MonoBehaviour
             anim.SetBool(Definitions.anim_Move, false);
             if (!PhotonNetwork.offlineMode)
             {
-                photonView.RPC("RPCBoolAnim", PhotonTargets.Others, false, "Moving");
+                photonView.RPC("RPCBoolAnim", PhotonTargets.Others, false, Definitions.anim_Move);
             }
         }
 
@@ -563,7 +563,7 @@ public class PlayerController : MonoBehaviour
                 SwingAttack(true);
                 if (!PhotonNetwork.offlineMode)
                 {
-                    photonView.RPC("RPCTriggerAnim", PhotonTargets.Others, "Attack");
+                    photonView.RPC("RPCTriggerAnim", PhotonTargets.Others, Definitions.anim_Attack);
                 }
             }
        }
@@ -676,7 +676,7 @@ public class PlayerController : MonoBehaviour
                 anim.SetTrigger(Definitions.anim_Jump);
                 if (!PhotonNetwork.offlineMode)
                 {
-                    photonView.RPC("RPCTriggerAnim", PhotonTargets.Others, "Jump");
+                    photonView.RPC("RPCTriggerAnim", PhotonTargets.Others, Definitions.anim_Jump);
                 }
                 if (!grounded)
                 {
@@ -704,7 +704,7 @@ public class PlayerController : MonoBehaviour
     [PunRPC]
     void RPCTriggerAnim(string anim)
     {
-        if (anim == "Attack")
+        if (anim == Definitions.anim_Attack)
         {
             SwingAttack(false);
         }
