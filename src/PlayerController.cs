@@ -1009,7 +1009,7 @@ public class PlayerController : MonoBehaviour
     {
         if (GameController.instance.map.InSurvivalZone)
         {
-            GameController.instance.social.PostHighScore((int)GameController.instance.time.day);
+            GameController.instance.social.PostHighScore(GameController.instance.time.day);
             if (PhotonNetwork.offlineMode)
             {
                 ((SurvivalZoneController)GameController.instance.map.CurrentZone).DeleteSurvivalSave();

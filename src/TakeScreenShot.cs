@@ -118,7 +118,7 @@ public class TakeScreenShot : MonoBehaviour
 			// The row and column come from the flat index; pixel 401 at width 400 is column 1, row
 			// 1.
 			rpixels [px] = source.GetPixelBilinear(incX * ((float)px % targetWidth),
-				incY * ((float)Mathf.Floor(px / targetWidth)));
+				incY * Mathf.Floor(px / targetWidth));
 		}
 		texture.SetPixels(rpixels, 0);
 		texture.Apply();

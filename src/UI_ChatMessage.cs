@@ -43,7 +43,7 @@ public class UI_ChatMessage : MonoBehaviour
     int CalculateTime(string str)
     {
         // Ten seconds plus one per five characters, so a 27 character message stays 15 seconds.
-        return 10 + (int)(str.Length / 5);
+        return 10 + str.Length / 5;
     }
 
     IEnumerator<float> KillIt(int time)

@@ -15,7 +15,7 @@ public class UI_Gameover : MonoBehaviour
         LanguageController lang = GameController.instance.lang;
         if (survival)
         {
-            info.text = lang.Translate("Days survived") + ": " + (int)GameController.instance.time.day;
+            info.text = lang.Translate("Days survived") + ": " + GameController.instance.time.day;
         }
         else if (zoneId >= 0)
         {
