@@ -393,8 +393,7 @@ public class CombineController : MonoBehaviour
         }
         else
         {
-            int index;
-            if ((index = GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s1.id, 1)) == -1)
+            if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s1.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s1.Title), false);
                 invalid = false;
@@ -407,8 +406,7 @@ public class CombineController : MonoBehaviour
         }
         else
         {
-            int index;
-            if ((index = GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s2.id, 1)) == -1)
+            if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s2.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s2.Title), false);
                 invalid = false;
@@ -416,8 +414,7 @@ public class CombineController : MonoBehaviour
         }
         if (s3 != null)
         {
-            int index;
-            if ((index = GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s3.id, 1)) == -1)
+            if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s3.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s3.Title), false);
                 invalid = false;

@@ -344,8 +344,7 @@ public class InventoryManager : MonoBehaviour {
     /// </summary>
     public bool ItemCountUnder(int max) {
         for (int i = 0; i < maxSlots; i++) {
-            int quantity = inventory[i].Quantity;
-            max -= quantity;
+            max -= inventory[i].Quantity;
             if (max < 0) {
                 return false;
             }
@@ -376,12 +375,10 @@ public class InventoryManager : MonoBehaviour {
         inventory[toSlot].assetId = inventory[highlightedSlot].assetId;
         inventory[toSlot].asset = inventory[highlightedSlot].asset;
         inventory[toSlot].useQty = size;
-        int quantity = size;
-        inventorySlot[toSlot].UpdateSlot(inventory[toSlot].Sprite, quantity);
+        inventorySlot[toSlot].UpdateSlot(inventory[toSlot].Sprite, size);
 
         inventory[fromSlot].useQty -= size;
-        quantity = inventory[fromSlot].Quantity;
-        inventorySlot[fromSlot].UpdateSlot(inventory[fromSlot].Sprite, quantity);
+        inventorySlot[fromSlot].UpdateSlot(inventory[fromSlot].Sprite, inventory[fromSlot].Quantity);
     }
     public void SplitStackOne() {
         GameController.instance.sound.PlayClick();
@@ -499,8 +496,7 @@ public class InventoryManager : MonoBehaviour {
         int foundQuantity = 0;
         for (int i = 0; i < maxSlots; i++) {
             if (inventory[i].assetId == id) {
-                int q = inventory[i].Quantity;
-                foundQuantity += q;
+                foundQuantity += inventory[i].Quantity;
             }
         }
         if (foundQuantity >= quantity) {
@@ -545,8 +541,7 @@ public class InventoryManager : MonoBehaviour {
     public int SlotIndexWithItemQuantity(int poolId, int qty) {
         for (int i = 0; i < inventory.Count; ++i) {
             if (inventory[i].assetId == poolId) {
-                int q = inventory[i].Quantity;
-                if (q >= qty) {
+                if (inventory[i].Quantity >= qty) {
                     return i;
                 }
             }
@@ -673,8 +668,7 @@ public class InventoryManager : MonoBehaviour {
     }
 
     public void UpdateHotKey(int slotIndex) {
-        int quantity = inventory[slotIndex].Quantity;
-        inventoryBarSlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, quantity);
+        inventoryBarSlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, inventory[slotIndex].Quantity);
     }
 
     private bool lastPlaceable = false;
@@ -721,8 +715,7 @@ public class InventoryManager : MonoBehaviour {
         return false;
     }
     public void UpdateInventory(int slotIndex) {
-        int Quantity = inventory[slotIndex].Quantity;
-        inventorySlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, Quantity);
+        inventorySlot[slotIndex].UpdateSlot(inventory[slotIndex].Sprite, inventory[slotIndex].Quantity);
     }
 
     public void Clear() {

@@ -800,8 +800,7 @@ public class PlayerController : MonoBehaviour
         {
             if (PhotonNetwork.isMasterClient)
             {
-                var tmp = PhotonNetwork.Instantiate(weapon.prefab.name, myTransform.position, Quaternion.identity, 0);
-                pet = tmp.GetComponent<Pet>();
+                pet = PhotonNetwork.Instantiate(weapon.prefab.name, myTransform.position, Quaternion.identity, 0).GetComponent<Pet>();
                 pet.Init();
                 pet.ownerId = NetID;
                 pet.photonView.RPC("RpcSetPet", PhotonTargets.Others, NetID);
