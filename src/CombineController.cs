@@ -31,7 +31,7 @@ public class CombineController : MonoBehaviour
     private ItemAsset previewProduct;
     private CombineRecipe recipe;
     private CodeStage.AntiCheat.ObscuredTypes.ObscuredBool usingBook = false;
-    private ItemAsset tier;
+    private ItemAsset book;
     private bool[] unlocked;
     private bool canCombine = true;
 
@@ -77,7 +77,7 @@ public class CombineController : MonoBehaviour
         {
             case 0:
                 usingBook = false;
-                tier = null;
+                book = null;
                 s1 = asset;
                 slot1.UpdateSlot(asset == null ? null : asset.sprite);
                 if (s1 == s2)
@@ -93,7 +93,7 @@ public class CombineController : MonoBehaviour
                 break;
             case 1:
                 usingBook = false;
-                tier = null;
+                book = null;
                 s2 = asset;
                 slot2.UpdateSlot(asset == null ? null : asset.sprite);
                 if (s1 == s2)
@@ -109,7 +109,7 @@ public class CombineController : MonoBehaviour
                 break;
             case 2:
                 usingBook = false;
-                tier = null;
+                book = null;
                 s3 = asset;
                 slotS.UpdateSlot(asset == null ? null : asset.sprite);
                 if (s1 == s3)
@@ -145,7 +145,7 @@ public class CombineController : MonoBehaviour
     //======================================================
     public void UsingBook(ItemAsset requireBook)
     {
-        tier = requireBook;
+        book = requireBook;
         usingBook = true;
         UpdateSuccessText();
     }
@@ -385,7 +385,7 @@ public class CombineController : MonoBehaviour
         {
             return;
         }
-        bool invalid = true;
+        bool valid = true;
         if (s1 == null)
         {
             GameController.instance.sound.PlaySfx(Sfx.combineSlot);
@@ -396,7 +396,7 @@ public class CombineController : MonoBehaviour
             if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s1.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s1.Title), false);
-                invalid = false;
+                valid = false;
             }
         }
         if (s2 == null)
@@ -409,7 +409,7 @@ public class CombineController : MonoBehaviour
             if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s2.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s2.Title), false);
-                invalid = false;
+                valid = false;
             }
         }
         if (s3 != null)
@@ -417,17 +417,17 @@ public class CombineController : MonoBehaviour
             if (GameController.instance.hud.inventory.SlotIndexWithItemQuantity(s3.id, 1) == -1)
             {
                 GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", s3.Title), false);
-                invalid = false;
+                valid = false;
             }
         }
 
-        if (invalid == false)
+        if (valid == false)
         {
             GameController.instance.sound.PlaySfx(Sfx.combineSlot);
             return;
         }
 
-        if (recipe != null && recipe.RequireBook != null && tier != recipe.RequireBook)
+        if (recipe != null && recipe.RequireBook != null && book != recipe.RequireBook)
         {
             GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kMissingItem).Replace("%s", recipe.RequireBook.Title), false);
             GameController.instance.sound.PlaySfx(Sfx.combineSlot);

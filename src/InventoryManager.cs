@@ -1030,12 +1030,12 @@ public class InventoryManager : MonoBehaviour {
     public bool MoveEquipToInventory(int fromIndex) {
         if (hoveringOverSlotIndex != -1) {
             if (equipmentSlot[fromIndex].ItemAsset != null) {
-                ItemAsset temp = GetItemAtSlot(hoveringOverSlotIndex);
+                ItemAsset targetAsset = GetItemAtSlot(hoveringOverSlotIndex);
                 InventoryItem cachedItem = equipmentSlot[fromIndex].InventoryItem;
 
                 // A swap is allowed into an empty slot, or into one holding the same item type, so
                 // equipment never ends up holding an item of the wrong type.
-                if (temp == null || temp == null || temp.type == cachedItem.asset.type) {
+                if (targetAsset == null || targetAsset == null || targetAsset.type == cachedItem.asset.type) {
                     int cachedAssetId = inventory[hoveringOverSlotIndex].assetId;
                     int cachedQuantity = inventory[hoveringOverSlotIndex].Quantity;
                     ItemAsset cachedItemAsset = inventory[hoveringOverSlotIndex].asset;

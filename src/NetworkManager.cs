@@ -214,19 +214,19 @@ public class NetworkManager : Photon.PunBehaviour
             if (kvp.Key == "GrantItm")
             {
                 string combined = (string)kvp.Value;
-                // Expects "armor,type,level", for example "1,3,5". Fewer than three fields or
-                // non-numeric parts throw here. Items are restored only for a nonzero type and a
-                // positive level.
+                // Expects "slot,id,qty", for example "1,3,5". Fewer than three fields or
+                // non-numeric parts throw here. Items are restored only for a nonzero id and a
+                // positive qty.
                 string[] contents = combined.Split(","[0]);
-                int armorAllowed = int.Parse(contents[0]);
-                int type = int.Parse(contents[1]);
-                int level = int.Parse(contents[2]);
+                int slot = int.Parse(contents[0]);
+                int id = int.Parse(contents[1]);
+                int qty = int.Parse(contents[2]);
 
-                if (type > 0 || type < 0)
+                if (id > 0 || id < 0)
                 {
-                    if (level > 0)
+                    if (qty > 0)
                     {
-                        GameController.instance.hud.inventory.ItemRestore(armorAllowed, type, level);
+                        GameController.instance.hud.inventory.ItemRestore(slot, id, qty);
                     }
                 }
             }

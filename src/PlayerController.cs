@@ -498,12 +498,12 @@ public class PlayerController : MonoBehaviour
             if (rigidbody.velocity.x > m_MoveSpeed * -1)
             {
                 rigidbody.AddForce(new Vector2(Left ? -20 : 20, 0));
-                float tmpFloat = rigidbody.velocity.y;
+                float velocityY = rigidbody.velocity.y;
                 if (rigidbody.velocity.x == 0)
                 {
-                    tmpFloat -= 1f;
+                    velocityY -= 1f;
                 } 
-                rigidbody.velocity = new Vector2(Left ? -3 : 3, tmpFloat);
+                rigidbody.velocity = new Vector2(Left ? -3 : 3, velocityY);
             }
         }
     }
@@ -1063,12 +1063,12 @@ public class PlayerController : MonoBehaviour
 
         if (GameController.instance.Playing)
         {
-            bool otherPlayers = true;
+            bool allPlayersDead = true;
             dead = true;
             m_AttackDown = false;
 
             CheckSurvivalZone();
-            otherPlayers = CheckForPlayersDeath();
+            allPlayersDead = CheckForPlayersDeath();
 
 
             if (GameController.instance.map.myCurrentZone != -1)
@@ -1077,14 +1077,14 @@ public class PlayerController : MonoBehaviour
                 {
                     RpcArenaOver();
                 } else
-                if (otherPlayers)
+                if (allPlayersDead)
                 {
                     photonView.RPC("RpcArenaOver", PhotonTargets.All);
                 }
             }
             else
             {
-                if (otherPlayers)
+                if (allPlayersDead)
                 {
                     if (PhotonNetwork.offlineMode)
                     {
@@ -1498,8 +1498,8 @@ public class PlayerController : MonoBehaviour
 
     public void UpdateArmorSprite()
     {
-        int tmp = (int)photonView.owner.customProperties["body"];
-        if (tmp == 0)
+        int bodyItemId = (int)photonView.owner.customProperties["body"];
+        if (bodyItemId == 0)
         {
             armorSprite.sprite = heroBase.bodySprite;
             if (shieldId == 0)
@@ -1515,7 +1515,7 @@ public class PlayerController : MonoBehaviour
         }
         else
         {
-            ItemAsset item = GameController.instance.itemList.Item(tmp);
+            ItemAsset item = GameController.instance.itemList.Item(bodyItemId);
             armorSprite.sprite = item.sprite;
             if (shieldId == 0)
             {
@@ -1529,13 +1529,13 @@ public class PlayerController : MonoBehaviour
 
     public void UpdateHelmSprite()
     {
-        int tmp = (int)photonView.owner.customProperties["helm"];
-        if (tmp == 0)
+        int helmItemId = (int)photonView.owner.customProperties["helm"];
+        if (helmItemId == 0)
         {
             hatSprite.sprite = heroBase.hairSprite;
         }
         else {
-            hatSprite.sprite = GameController.instance.itemList.Item(tmp).sprite;
+            hatSprite.sprite = GameController.instance.itemList.Item(helmItemId).sprite;
         }
     }
 

@@ -287,10 +287,10 @@ public class TradeNode : Objects {
 
 	public void PostMyContent() {
 		if (!Empty && Mine) {
-			int a = itemPrice;
-			int b = itemQty;
-			int c = itemID;
-			photonView.RPC("RpcLoadItem", PhotonTargets.All, PhotonNetwork.player, a, b, c);
+			int price = itemPrice;
+			int quantity = itemQty;
+			int id = itemID;
+			photonView.RPC("RpcLoadItem", PhotonTargets.All, PhotonNetwork.player, price, quantity, id);
 		}
 	}
 
@@ -304,10 +304,10 @@ public class TradeNode : Objects {
 
 	public void PostMyContent(PhotonPlayer player) {
 		if (!Empty && Mine) {
-			int a = itemPrice;
-			int b = itemQty;
-			int c = itemID;
-			photonView.RPC("RpcLoadItem", player, PhotonNetwork.player, a, b, c);
+			int price = itemPrice;
+			int quantity = itemQty;
+			int id = itemID;
+			photonView.RPC("RpcLoadItem", player, PhotonNetwork.player, price, quantity, id);
 		}
 	}
 
@@ -333,10 +333,10 @@ public class TradeNode : Objects {
 
 	public void RequestAllTrades(PhotonPlayer requester) {
 		if (!Empty) {
-			int a = itemPrice;
-			int b = itemQty;
-			int c = itemID;
-			photonView.RPC("RpcLoadItem", requester, PhotonNetwork.player, a, b, c);
+			int price = itemPrice;
+			int quantity = itemQty;
+			int id = itemID;
+			photonView.RPC("RpcLoadItem", requester, PhotonNetwork.player, price, quantity, id);
 		}
 	}
 
